@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using PluginBase;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+namespace DQ3SFCPlugin
+{
+	/// <summary>
+	/// Builds a single BG3 overlay image from map parts taken from the second parts group.
+	/// </summary>
+	class BG3BMP : BG12BMP
+	{
+		public BG3BMP(DQ3SFCROMDataSet tmpds)
+			: base(tmpds)
+		{
+			b = PixelFormat.Format8bppIndexed;
+		}
+
+		/// <summary>
+		/// Change BMP's Image.
+		/// </summary>
+		public void SetInfo(int index, int PAID, out string infostr, out int[] drx)
+		{
+			infostr = "";
+			drx = new int[8];
+
+			try
+			{
+				BinaryPosition bp = ds.GetBP(DQ36TableNames.BG3_Index);
+				if ((index < 0) || (bp.ElementCount <= index))
+				{
+					return;
+				}
+
+				DataRow OneRow = ds.GetOneRowInfo(DQ36TableNames.BG3_Index, index);
+				System.Collections.Generic.List<int> aryint = null;
+				Width = (int)OneRow["width"];
+				Height = (int)OneRow["height"];
+
+				// Width and Height are in map units here, and the pixel size is only applied later
+				// with MapPatternSize.
+				int count = Width * Height;
+				DataRow[] drs = ds.GetPaletteRows(PAID);
+				drx = ds.GetPaletteIndex(PAID);
+				aryint = ds.GetMapPatternArray(
+					SFCDisasm.ConvertRAMtoROMAddress((int)OneRow["データアドレス"]), count);
+				System.Collections.Generic.List<Bitmap> ar = new System.Collections.Generic.List<Bitmap>();
+				int mapparts = (int)OneRow["マップパーツ2群ID"];
+				int maxpartsnum = (int)ds.GetOneRowInfo(DQ36TableNames.MapParts2Group, mapparts)["マップパーツ数"];
+				// Identical part numbers are rendered only once and the cached bitmap is reused.
+				System.Collections.Generic.Dictionary<int, Bitmap> ht = new System.Collections.Generic.Dictionary<int, Bitmap>();
+				MapParts2BMP smbmp = new MapParts2BMP(ds);
+				int mappartsentry = ds.GetMapParts2StartEntry(mapparts);
+				smbmp.SetMapPartsStartPos(mappartsentry);
+				for (int i = 0; i < count; ++i)
+				{
+					Bitmap bm1 = null;
+					int num1 = aryint[i] + mappartsentry;
+					if (ht.ContainsKey(num1))
+					{
+						bm1 = ht[num1];
+					}
+					else
+					{
+						smbmp.SetInfoForIntermediateBitmap(num1);
+						bm1 = smbmp.GetBitmap();
+						ht.Add(num1, bm1);
+					}
+					ar.Add(bm1);
+				}
+				AssembleBMP(ar, Width * MapPatternSize, Height * MapPatternSize, count, drs);
+			}
+			catch { }
+		}
+	}
+}
