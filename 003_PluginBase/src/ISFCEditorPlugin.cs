@@ -38,7 +38,7 @@ namespace PluginBase
             get;
         }
 
-        ISFCEditorPluginHost PluginHost { get; }
+        ISFCEditorPluginHost PluginHost { get; set; }
 
         /// <summary>
         /// The data set is passed by reference so the plug-in keeps the host's instance and works

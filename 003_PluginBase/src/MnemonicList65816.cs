@@ -77,7 +77,7 @@ namespace PluginBase
             // ToArray takes a snapshot of the pairs, so the loop sees a fixed set of pairs even if
             // the table is changed while the loop runs. The cost is linear in the table size on
             // every call.
-            foreach (KeyValuePair<int, Mnemonic65816> mnemonics in base.ToArray())
+            foreach (KeyValuePair<int, Mnemonic65816> mnemonics in this.ToArray())
             {
                 // This compares references, not field values. A separately built object with
                 // identical settings is not found and gives -1. The Replace methods remove the old
@@ -117,7 +117,7 @@ namespace PluginBase
             Mnemonic65816ADC mn0 = new Mnemonic65816ADC();
             // ArgSize counts operand bytes only, not the opcode. In this table, direct-page modes
             // use 1, absolute modes use 2 and long modes use 3.
-            mn0.at = ArgType.DP_X; mn0.ArgSize = 1;
+            mn0.at = ArgType.IndDP_X; mn0.ArgSize = 1;
             Add(0x61, mn0);
             Mnemonic65816ADC mn1 = new Mnemonic65816ADC();
             mn1.at = ArgType.StackR; mn1.ArgSize = 1;
@@ -126,7 +126,7 @@ namespace PluginBase
             mn2.at = ArgType.DP; mn2.ArgSize = 1;
             Add(0x65, mn2);
             Mnemonic65816ADC mn3 = new Mnemonic65816ADC();
-            mn3.at = ArgType.IndDP; mn3.ArgSize = 1;
+            mn3.at = ArgType.IndLong; mn3.ArgSize = 1;
             Add(0x67, mn3);
             // Immediate forms use an mDep type and set no ArgSize. Their operand length follows
             // the m flag passed to GetArgBytes.
@@ -221,7 +221,7 @@ namespace PluginBase
             mn32.at = ArgType.DP; mn32.ArgSize = 1;
             Add(0x25, mn32);
             Mnemonic65816AND mn33 = new Mnemonic65816AND();
-            mn33.at = ArgType.IndDP; mn33.ArgSize = 1;
+            mn33.at = ArgType.IndLong; mn33.ArgSize = 1;
             Add(0x27, mn33);
             // Immediate AND depends on m. Only the at field is set here.
             Mnemonic65816ANDmDep mn34 = new Mnemonic65816ANDmDep();
@@ -246,7 +246,7 @@ namespace PluginBase
             mn40.at = ArgType.DP_X; mn40.ArgSize = 1;
             Add(0x35, mn40);
             Mnemonic65816AND mn41 = new Mnemonic65816AND();
-            mn41.at = ArgType.IndDP_Y; mn41.ArgSize = 1;
+            mn41.at = ArgType.IndLong_Y; mn41.ArgSize = 1;
             Add(0x37, mn41);
             Mnemonic65816AND mn42 = new Mnemonic65816AND();
             mn42.at = ArgType.Addr_Y; mn42.ArgSize = 2;
@@ -315,7 +315,7 @@ namespace PluginBase
             mn62.at = ArgType.DP; mn62.ArgSize = 1;
             Add(0x05, mn62);
             Mnemonic65816ORA mn63 = new Mnemonic65816ORA();
-            mn63.at = ArgType.IndAddr; mn63.ArgSize = 1;
+            mn63.at = ArgType.IndLong; mn63.ArgSize = 1;
             Add(0x07, mn63);
             // Immediate ORA depends on m.
             Mnemonic65816ORAmDep mn64 = new Mnemonic65816ORAmDep();
@@ -328,7 +328,7 @@ namespace PluginBase
             mn66.at = ArgType.Long; mn66.ArgSize = 3;
             Add(0x0F, mn66);
             Mnemonic65816ORA mn67 = new Mnemonic65816ORA();
-            mn67.at = ArgType.IndDP_X; mn67.ArgSize = 1;
+            mn67.at = ArgType.IndDP_Y; mn67.ArgSize = 1;
             Add(0x11, mn67);
             Mnemonic65816ORA mn68 = new Mnemonic65816ORA();
             mn68.at = ArgType.IndDP; mn68.ArgSize = 1;
@@ -479,10 +479,10 @@ namespace PluginBase
             mn110.tt = TargetType.A; mn110.ArgSize = 3; mn110.at = ArgType.Long; mn110.Mnemonic = "CMP";
             Add(0xCF, mn110);
             Mnemonic65816CMP mn111 = new Mnemonic65816CMP();
-            mn111.tt = TargetType.A; mn111.at = ArgType.IndLong_Y; mn111.ArgSize = 1; mn111.Mnemonic = "CMP";
+            mn111.tt = TargetType.A; mn111.at = ArgType.IndDP_Y; mn111.ArgSize = 1; mn111.Mnemonic = "CMP";
             Add(0xD1, mn111);
             Mnemonic65816CMP mn112 = new Mnemonic65816CMP();
-            mn112.tt = TargetType.A; mn112.at = ArgType.IndLong; mn112.ArgSize = 1; mn112.Mnemonic = "CMP";
+            mn112.tt = TargetType.A; mn112.at = ArgType.IndDP; mn112.ArgSize = 1; mn112.Mnemonic = "CMP";
             Add(0xD2, mn112);
             Mnemonic65816CMP mn113 = new Mnemonic65816CMP();
             mn113.tt = TargetType.A; mn113.at = ArgType.StackR_Y; mn113.ArgSize = 1; mn113.Mnemonic = "CMP";

@@ -1,4 +1,3 @@
-using MemRev;
 using System;
 using System.Drawing;
 using System.Data;
@@ -911,12 +910,43 @@ namespace PluginBase {
         public override int GetValue(ByteArrayList ar, int StartPos)
         {
             int Value = 0;
+            int TotalBitPos = 0;
 
+            // 符号なしと同じく下位の部分から連結し、最上位ビットを符号として拡張する
+            for (int i = 0; i < ScmList.Count; i++)
+            {
+                Value = Value + (ar.GetValue(
+                    StartPos + ScmList[i].bytepos,
+                    ScmList[i].bitpos,
+                    ScmList[i].bitsize) << TotalBitPos);
+
+                TotalBitPos = TotalBitPos + ScmList[i].bitsize;
+            }
+
+            if (TotalBitPos > 0 && TotalBitPos < 32)
+            {
+                Value = (Value << (32 - TotalBitPos)) >> (32 - TotalBitPos);
+            }
             return Value;
         }
 
         public override void SetValue(ByteArrayList ar, int StartPos, object Value)
         {
+            // 負の値は2の補数のまま各部分に切り出す (算術シフトで上位は捨てられる)
+            int buf_value = System.Convert.ToInt32(Value);
+
+            for (int i = 0; i < ScmList.Count; i++)
+            {
+                int shifter = buf_value & (int)(System.Math.Pow(2, ScmList[i].bitsize) - 1);
+
+                ar.SetValue(
+                    ScmList[i].bytepos + StartPos,
+                    ScmList[i].bitpos,
+                    ScmList[i].bitsize,
+                    (uint)shifter);
+
+                buf_value = buf_value >> ScmList[i].bitsize;
+            }
         }
 
     }

@@ -392,7 +392,7 @@ namespace PluginBase
                                 dic.Add(xr.Name.Trim(), xr.Value.Trim());
                             }
 
-                            string innerxml = "";
+                            string innerxml = "<dummy></dummy>";
                             if (!EmptyElem)
                             {
                                 xr.MoveToContent();
@@ -1217,8 +1217,20 @@ namespace PluginBase
             return false;
         }
 
+        /// <summary>
+        /// 読み込み済みのデータテーブルのうち、address から length バイトの範囲にかかっているものを読み直す
+        /// </summary>
         public void ReloadDataPartly(int address, int length)
         {
+            foreach (DataTable t in Tables)
+            {
+                DataDT dt = t as DataDT;
+                ROMIndexElem elem = (dt == null ? null : ROMIndexTable.GetIndexByName(dt.TableName));
+                if (elem != null && elem.startpos < address + length && address <= elem.endpos)
+                {
+                    this.LoadData(dt, this.GetTableDefinition(dt.TableName));
+                }
+            }
         }
 
         /// <summary>
