@@ -13,7 +13,7 @@ namespace DQ3SFCPlugin
 		public BG3BMP(DQ3SFCROMDataSet tmpds)
 			: base(tmpds)
 		{
-			b = PixelFormat.Format8bppIndexed;
+			pf = PixelFormat.Format8bppIndexed;
 		}
 
 		/// <summary>

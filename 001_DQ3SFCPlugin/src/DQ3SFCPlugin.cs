@@ -830,6 +830,16 @@ namespace DQ3SFCPlugin
 		/// <summary>
 		/// 編集メニューを開くとき、キャラグラ選択中ならキャラグラ差し替えメニューを追加する
 		/// </summary>
+		public bool ReadXml(string FileName)
+		{
+			return false;
+		}
+
+		public bool WriteXml(string FileName)
+		{
+			return false;
+		}
+
 		public void Edit_DropDownOpening(ToolStripMenuItem EditMenu, object sender, EventArgs e)
 		{
 			// The import item is added again every time the menu opens, and the item that was last

@@ -2173,8 +2173,7 @@ namespace DQ3SFCPlugin
             for (Int32 i = 0; i < bp.ElementCount; i++)
             {
                 DataRow dr = this.GetOneRowInfo(DQ36TableNames.MapPartsGroup, i);
-                // The result is the graphic ID of the last group that starts at or below index. If
-                // index is past every group's start, 0 is returned instead of the last group.
+                // The result is the graphic ID of the last group that starts at or below index.
                 if ((Int32)dr["マップパーツ先頭ID"] > index)
                 {
                     return res;
@@ -2184,7 +2183,7 @@ namespace DQ3SFCPlugin
                     res = (Int32)dr["グラフィック読み込みデータID"];
                 }
             }
-            return 0;
+            return res;
         }
         public Int32 GetMapParts2StartPos(Int32 index)
         {
@@ -2206,7 +2205,7 @@ namespace DQ3SFCPlugin
                     res = (Int32)dr["グラフィック読み込みデータ2ID"];
                 }
             }
-            return 0;
+            return res;
         }
         public DataRow AdjustMapParts1Row(Int32 pos, DataRow dr)
         {

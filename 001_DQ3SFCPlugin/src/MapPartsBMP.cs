@@ -21,7 +21,7 @@ namespace DQ3SFCPlugin
             ds = tmpds;
             bp2 = ds.GetBP(DQ36TableNames.GraphicPosition);
             bp3 = ds.GetBP(DQ36TableNames.GraphicIndex);
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
         public virtual void SetMapPartsStartPos(int index)
         {
@@ -129,12 +129,12 @@ namespace DQ3SFCPlugin
             Width = 16;
             Height = 16;
             Images = 4;
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
         protected override void SetBits(ByteArrayList ar, int startpos, int bmleft, int bmtop, int clstart, int rotate, bool transparent)
         {
             Rectangle rc = new Rectangle(0, 0, bm.Width, bm.Height);
-            BitmapData data = bm.LockBits(rc, ImageLockMode.ReadWrite, pixs);
+            BitmapData data = bm.LockBits(rc, ImageLockMode.ReadWrite, pf);
             IntPtr ptr = data.Scan0;
             // The whole locked buffer is read and written back, so the other 8x8 quadrants drawn
             // by earlier calls stay intact. Each call changes only one tile.
@@ -355,7 +355,7 @@ namespace DQ3SFCPlugin
         public BG12BMP(DQ3SFCROMDataSet tmpds)
         {
             ds = tmpds;
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
         public virtual void SetInfo(int index, out string infostr, out int[] drx)
         {
@@ -438,7 +438,7 @@ namespace DQ3SFCPlugin
             Width = UnitSize * 4;
             Height = UnitSize * 4;
             Images = 16;
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
         public void SetInfo(int index, int TimeZone, out string infostr, out int[] drx)
         {
@@ -489,7 +489,7 @@ namespace DQ3SFCPlugin
         public FieldMapBMP(DQ3SFCROMDataSet tmpds)
         {
             ds = tmpds;
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
         public void SetInfo(int index, int TimeZone, out string infostr, out int[] drx)
         {
@@ -583,7 +583,7 @@ namespace DQ3SFCPlugin
     {
         public BattleFieldBMP(DQ3SFCROMDataSet tmpds) : base(tmpds)
         {
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
         public override void SetInfo(int index, out string infostr, out int[] drx)
         {
@@ -640,7 +640,7 @@ namespace DQ3SFCPlugin
         public SubMapPartsBMP(DQ3SFCROMDataSet tmpds):base(tmpds)
         {
             UnitSize = 16;
-            pixs = PixelFormat.Format8bppIndexed;
+            pf = PixelFormat.Format8bppIndexed;
         }
     }
     class MapParts1ListBMP:BG12BMP

@@ -14,8 +14,8 @@ namespace DQ3SFCPlugin
 	{
 		public SpriteBMP(ByteArrayList ar, int widthcount, int heightcount, List<SpriteBlockInfo> ar2, DataRow Palette)
 		{
-			b = PixelFormat.Format4bppIndexed;
-			bm = new Bitmap(widthcount * SNES4BPP.basewidth, heightcount * SNES4BPP.baseheight, b);
+			pf = PixelFormat.Format4bppIndexed;
+			bm = new Bitmap(widthcount * SNES4BPP.basewidth, heightcount * SNES4BPP.baseheight, pf);
 			Set4BPPPalette(Palette);
 
 			for (int i = 0; i < ar2.Count; ++i)
@@ -33,8 +33,8 @@ namespace DQ3SFCPlugin
 
 		public SpriteBMP(ByteArrayList ar, int widthcount, int heightcount, List<SpriteBlockInfo> ar2, Color[] colors)
 		{
-			b = PixelFormat.Format4bppIndexed;
-			bm = new Bitmap(widthcount * SNES4BPP.basewidth, heightcount * SNES4BPP.baseheight, b);
+			pf = PixelFormat.Format4bppIndexed;
+			bm = new Bitmap(widthcount * SNES4BPP.basewidth, heightcount * SNES4BPP.baseheight, pf);
 			Set4BPPPalette(colors);
 
 			for (int i = 0; i < ar2.Count; ++i)
@@ -51,8 +51,8 @@ namespace DQ3SFCPlugin
 		// for Graphic on memory
 		public SpriteBMP(Dictionary<int, DQ36BMP> ht, int widthcount, int heightcount, List<SpriteBlockInfo> ar2, Color[] colors)
 		{
-			b = PixelFormat.Format4bppIndexed;
-			bm = new Bitmap(widthcount * SNES4BPP.basewidth, heightcount * SNES4BPP.baseheight, b);
+			pf = PixelFormat.Format4bppIndexed;
+			bm = new Bitmap(widthcount * SNES4BPP.basewidth, heightcount * SNES4BPP.baseheight, pf);
 			Set4BPPPalette(colors);
 
 			for (int i = 0; i < ar2.Count; ++i)

@@ -20,7 +20,7 @@ namespace DQ3SFCPlugin
 			: base(tmpds)
 		{
 			UnitSize = 16;
-			b = PixelFormat.Format8bppIndexed;
+			pf = PixelFormat.Format8bppIndexed;
 		}
 
 		public void CreateBitmap()

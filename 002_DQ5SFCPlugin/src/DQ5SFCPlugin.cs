@@ -147,6 +147,16 @@ namespace DQ5SFCPlugin
         {
         }
 
+        public bool ReadXml(string FileName)
+        {
+            return false;
+        }
+
+        public bool WriteXml(string FileName)
+        {
+            return false;
+        }
+
         public Bitmap SelectionChanged_OptionComboBox(Bitmap CurrentBitmap)
         {
             return CurrentBitmap;

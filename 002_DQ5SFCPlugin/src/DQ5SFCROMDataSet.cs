@@ -332,6 +332,7 @@ namespace DQ5SFCPlugin
 
             StaticStrDataDT dt = (Tables[TableName] as StaticStrDataDT);
             if (dt == null) { return; }
+            dt.Rows.Clear();
 
             for (int i = 0; i < bp.ElementCount; i++)
             {
