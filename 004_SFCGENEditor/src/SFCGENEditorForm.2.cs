@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Data;
 using System.Drawing;
 using PluginBase;
-using SFCGENEditor.Properties;
 
 namespace SFCGENEditor
 {

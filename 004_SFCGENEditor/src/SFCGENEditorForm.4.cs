@@ -267,10 +267,10 @@ namespace SFCGENEditor
 								if(PrevImport.EndAddr > -1) {
 									daform.EndPos = PrevImport.EndAddr;
 								} else {
-									daform.EndPos = (int)fs.Length;
+									daform.EndPos = (int)fs.Length - 1;
 								}
 							} else {
-								daform.EndPos = (int)fs.Length;
+								daform.EndPos = (int)fs.Length - 1;
 							}
 
 							daform.SetRange();
@@ -391,7 +391,7 @@ namespace SFCGENEditor
 		/// </summary>
 		public bool Lite {
 			get {
-				return this.LiteMode;
+				return LiteMode;
 			}
 		}
 
@@ -853,7 +853,7 @@ namespace SFCGENEditor
 				TreeViewEventArgs tv2;
 				if(!Lite) {
 					int tmpStartAddr = 0;
-					int AutoDisasmStartAddr = ds.ParseSRAutoDisasmFullTable(dt, td, ref tmpStartAddr);
+					ds.ParseSRAutoDisasmFullTable(dt, td, ref tmpStartAddr);
 				}
 
 				tv2 = new TreeViewEventArgs(this.ROMTreeView.SelectedNode);
@@ -906,6 +906,7 @@ namespace SFCGENEditor
 							MagnifiedImage.Save(sfd.FileName, ImageFormat.Bmp);
 						} else {
 							Bitmap organizedImage = (Bitmap)this.pictureBox1.Image;
+							organizedImage.Save(sfd.FileName, ImageFormat.Bmp);
 						}
 						NoticeMessageBox.Show("保存完了しました", "ビットマップ保存");
 					} catch {

@@ -229,7 +229,7 @@ namespace SFCGENEditor {
                         VstrRefInfo vri = fd.Scm.addinfo as VstrRefInfo;
                         if ((vri != null) && (vri.rel == pdt.TableName) && ds.Tables.Contains(td.TableName)) {
                             DataDT dat = ds.Tables[td.TableName] as DataDT;
-                            ds.UpdateVstrField(ref dat, td);
+                            ds.UpdateVstrField(ref dat, td, null);
                         }
                     }
                 }
@@ -826,19 +826,19 @@ namespace SFCGENEditor {
         private void AddPrefix_Click(object sender, EventArgs e) {
             this.NoConvert.Checked = false;
             this.ConvertToDec.Checked = false;
-            this.SFCGENEditorDataGridView.hpm = SFCGENEditorDataGridView.HexCopyMethod.Hex;
+            SFCGENEditorDataGridView.hpm = SFCGENEditorDataGridView.HexCopyMethod.Hex;
         }
 
         private void ConvertToDec_Click(object sender, EventArgs e) {
             this.NoConvert.Checked = false;
             this.AddPrefix.Checked = false;
-            this.SFCGENEditorDataGridView.hpm = SFCGENEditorDataGridView.HexCopyMethod.Dec;
+            SFCGENEditorDataGridView.hpm = SFCGENEditorDataGridView.HexCopyMethod.Dec;
         }
 
         private void NoConvert_Click(object sender, EventArgs e) {
             this.ConvertToDec.Checked = false;
             this.AddPrefix.Checked = false;
-            this.SFCGENEditorDataGridView.hpm = SFCGENEditorDataGridView.HexCopyMethod.None;
+            SFCGENEditorDataGridView.hpm = SFCGENEditorDataGridView.HexCopyMethod.None;
         }
 
 

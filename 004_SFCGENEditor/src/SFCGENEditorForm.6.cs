@@ -206,7 +206,7 @@ namespace SFCGENEditor
 				int startaddr = UtilClass.ParseInt(this.DataPartGridView.Rows[this.DataPartGridView.CurrentCell.RowIndex].Cells[IDX.STARTADDRESS].Value.ToString());
 				int endaddr = UtilClass.ParseInt(this.DataPartGridView.Rows[this.DataPartGridView.CurrentCell.RowIndex].Cells[IDX.ENDADDRESS].Value.ToString());
 				string message = "";
-				ds.CheckRealEmpty(startaddr, endaddr, ref message);
+				ds.CheckRealEmpty(startaddr, endaddr, out message);
 				MessageBox.Show(message, "空き領域チェック");
 			}
 		}

@@ -355,9 +355,8 @@ namespace SFCGENEditor
             {
                 if (MessageBox.Show("設定ファイル(Rommap.xml, ShortCut.xml, PDTables\\*.csv)を保持するSettingsフォルダが見つかりません。バージョン0.7.9以降はこれらのファイルはSFCGENEditor.exeと同じフォルダにSettingsフォルダを用意し、その下に置いてください。Settingsフォルダを作成しますか?", "SFCGENEditor.exe起動時の警告", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                 {
-                    // A relative "Settings" is created in the current directory, which matches
-                    // WorkingPath only for the default folder name.
-                    System.IO.Directory.CreateDirectory("Settings");
+                    // The chosen settings folder is created under WorkingPath.
+                    System.IO.Directory.CreateDirectory(WorkingPath + SettingsFolderName);
                 }
             }
             
