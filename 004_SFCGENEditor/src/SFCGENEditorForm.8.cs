@@ -132,6 +132,8 @@ namespace SFCGENEditor
             DataPartGridView.AllowUserToDeleteRows = false;
             DataPartGridView.ReadOnly = ReadOnlyMode;
             Bs1.DataSource = dt;
+            DataPartGridView.DataSource = null;
+            DataPartGridView.DataSource = Bs1;
             for (int i = 0; td != null && i < td.Count && i < DataPartGridView.Columns.Count; i++)
             {
                 FieldDefinition fd = td[i];
@@ -170,6 +172,8 @@ namespace SFCGENEditor
             DataPartGridView.AutoGenerateColumns = true;
             DataPartGridView.ReadOnly = false;
             Bs1.DataSource = pl;
+            DataPartGridView.DataSource = null;
+            DataPartGridView.DataSource = Bs1;
             for (int i = 0; i < DataPartGridView.Columns.Count; i++)
             {
                 DataGridViewColumn col = DataPartGridView.Columns[i];
