@@ -48,7 +48,7 @@ namespace PluginBase
                 // not fetched.
                 rs.ProhibitDtd = false;
                 rs.XmlResolver = null;
-                XmlReader xr = XmlReader.Create(RomMapFilePath, rs);
+                XmlReader xr = XmlReader.Create(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(RomMapFilePath)), rs);
 
                 // xml文書の属性文字コードの取得
                 while (xr.Read())
@@ -137,7 +137,7 @@ namespace PluginBase
                 rs.IgnoreWhitespace = true;
                 rs.ProhibitDtd = false;
                 rs.XmlResolver = null;
-                XmlReader xr = XmlReader.Create(RomMapFilePath , rs);
+                XmlReader xr = XmlReader.Create(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(RomMapFilePath)), rs);
 
                 // xml文書の属性文字コードの取得
                 while(xr.Read()) {

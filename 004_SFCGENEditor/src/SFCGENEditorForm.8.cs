@@ -498,8 +498,8 @@ namespace SFCGENEditor
             {
                 LoadROM(rom);
                 ROMDirty = false;
+                JumpToRommap_Click(sender, e);
             }
-            JumpToRommap_Click(sender, e);
         }
 
         private void ReadRomMapXML()
