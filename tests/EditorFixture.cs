@@ -146,7 +146,6 @@ namespace SFCGENEditor.Tests
 			var tv = f.ROMTreeV;
 			var node = tv.Nodes.Find( nodeName, true )[ 0 ];
 			tv.SelectedNode = node;
-			Call( f, "MoveToNode", node );
 			Application.DoEvents();
 		}
 	}

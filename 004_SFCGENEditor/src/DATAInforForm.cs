@@ -119,8 +119,9 @@ namespace SFCGENEditor
                 fd.Scm.bitsize = CellInt(row, "bitsize");
                 if (fd.Scm.type != null && fd.Scm.type.HasAdditionalInfo())
                 {
-                    if (fd.Scm.addinfo == null || fd.Scm.addinfo.GetType() != fd.Scm.type.CreateAdditionalFieldInfo().GetType())
-                        fd.Scm.addinfo = fd.Scm.type.CreateAdditionalFieldInfo();
+                    AdditionalFieldInfo fresh = fd.Scm.type.CreateAdditionalFieldInfo();
+                    if (fd.Scm.addinfo == null || fd.Scm.addinfo.GetType() != fresh.GetType())
+                        fd.Scm.addinfo = fresh;
                     fd.Scm.addinfo.ds = ds;
                     fd.Scm.addinfo.td = td;
                 }

@@ -504,21 +504,23 @@ namespace SFCGENEditor
 
         private void ReadRomMapXML()
         {
-            ROMTreeView.AfterSelect -= tveh;
-            ROMTreeView.BeginUpdate();
-            ROMTreeView.Nodes.Clear();
+            ClearRomMap();
+            Plugin.ReadRomMapXML(RomMapFilePath, ref XMLDataNodeTop, ref RealProgramNodeTop, ref UserDefinedProgramNodeList);
+            BuildTreeTopNodes();
+            SetHexPrefix();
+        }
+
+        /// <summary>
+        /// 読み込み済みの RomMap (定義テーブル、索引、ノード) を空にする。定義済みテーブルは残る。
+        /// </summary>
+        private void ClearRomMap()
+        {
             ds.ClearTables();
             SFCGENEditorGlobal.ROMIndexTable.Clear();
             SFCGENEditorGlobal.SRIndexTable.Clear();
-            ds.TDIndexTable.Clear();
             UserDefinedProgramNodeList.Clear();
             RealProgramNodeTop.Nodes.Clear();
             XMLDataNodeTop.Nodes.Clear();
-            Plugin.ReadRomMapXML(RomMapFilePath, ref XMLDataNodeTop, ref RealProgramNodeTop, ref UserDefinedProgramNodeList);
-            BuildTreeTopNodes();
-            ROMTreeView.EndUpdate();
-            ROMTreeView.AfterSelect += tveh;
-            SetHexPrefix();
         }
 
         /// <summary>
@@ -533,6 +535,8 @@ namespace SFCGENEditor
             DummyDataNodeTop.Text = XMLDataNodeTop.Text;
             DummyProgramNodeTop = new TreeNode(RealProgramNodeTop.Text);
             DummyProgramNodeTop.Name = RealProgramNodeTop.Name;
+            ROMTreeView.AfterSelect -= tveh;
+            ROMTreeView.BeginUpdate();
             ROMTreeView.Nodes.Clear();
             ROMTreeView.Nodes.Add(DummyDataNodeTop);
             if (!LiteMode)
@@ -540,6 +544,8 @@ namespace SFCGENEditor
             TreeNode root = new TreeNode(ROMDataSet.ROMIndex);
             root.Name = ROMDataSet.ROMIndex;
             ROMTreeView.Nodes.Add(root);
+            ROMTreeView.EndUpdate();
+            ROMTreeView.AfterSelect += tveh;
         }
 
         private void SaveRomMapXML()
@@ -552,17 +558,10 @@ namespace SFCGENEditor
         /// </summary>
         private void PrepareEmptyNodes()
         {
-            XMLDataNodeTop.Nodes.Clear();
+            ClearRomMap();
             XMLDataNodeTop.Name = XMLDataNodeTop.Text = "Data";
-            RealProgramNodeTop.Nodes.Clear();
             RealProgramNodeTop.Name = RealProgramNodeTop.Text = "Program";
-            SFCGENEditorGlobal.ROMIndexTable.Clear();
-            SFCGENEditorGlobal.SRIndexTable.Clear();
-            ds.TDIndexTable.Clear();
-            UserDefinedProgramNodeList.Clear();
-            ROMTreeView.AfterSelect -= tveh;
             BuildTreeTopNodes();
-            ROMTreeView.AfterSelect += tveh;
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace SFCGENEditor
             {
                 int found = -1;
                 for (int i = sectionLine + 1; i < end; i++)
-                    if (KeyOf(lines[i]) != null && string.Equals(KeyOf(lines[i]), key, StringComparison.OrdinalIgnoreCase)) found = i;
+                    if (string.Equals(KeyOf(lines[i]), key, StringComparison.OrdinalIgnoreCase)) found = i;
                 if (found >= 0) lines[found] = key + "=" + value;
                 else lines.Insert(end, key + "=" + value);
             }
@@ -104,7 +104,7 @@ namespace SFCGENEditor
                 string l = raw.Trim();
                 if (l.StartsWith("[") && l.EndsWith("]"))
                     inSection = string.Equals(l.Substring(1, l.Length - 2).Trim(), section, StringComparison.OrdinalIgnoreCase);
-                else if (inSection && KeyOf(l) != null && string.Equals(KeyOf(l), key, StringComparison.OrdinalIgnoreCase))
+                else if (inSection && string.Equals(KeyOf(l), key, StringComparison.OrdinalIgnoreCase))
                     return l.Substring(l.IndexOf('=') + 1).Trim();
             }
             return null;
