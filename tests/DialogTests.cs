@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using PluginBase;
 using Xunit;
@@ -5,6 +8,9 @@ using static SFCGENEditor.Tests.EditorFixture;
 
 namespace SFCGENEditor.Tests
 {
+	/// <summary>
+	/// Each dialog through the window's menu command that opens it, filled from the UI thread.
+	/// </summary>
 	[Collection( "editor" )]
 	public class DialogTests
 	{
@@ -21,11 +27,211 @@ namespace SFCGENEditor.Tests
 					var title = (TextBox)Get( d, "txtGameTitle" );
 					shown = title.Text;
 					title.Text = "NEW TITLE";
-					( (Button)Get( d, "btnOK" ) ).PerformClick();
+					Ok( d );
 				} );
 				Click( f, "EditROMInfo_Click" );
 				Assert.Equal( "TEST ROM", shown );
 				Assert.Equal( "NEW TITLE", ROMBasicInfo.GameTitle.Trim() );
+			} );
+		}
+
+		[Fact]
+		public void Settings_folder_dialog_loads_the_chosen_folder_and_exit_stores_no_show()
+		{
+			Prepare();
+			Directory.CreateDirectory( "Alt" );
+			File.WriteAllText( Path.Combine( "Alt", "RomMap.xml" ), string.Format( RomMap.Replace( "PtrTable", "AltTable" ), "TESTROM" ) );
+			File.WriteAllText( "SFCGENEditor.ini", "[APP]\nShowSSFolder=1\n" );
+			Run( f =>
+			{
+				Assert.NotNull( ( (ROMDataSet)Get( f, "ds" ) ).GetBP( "AltTable" ) );
+				Click( f, "Exit_Click" );
+			}, () => WhenShown<SelectSettingsFolderForm>( d =>
+			{
+				( (ComboBox)Get( d, "cmbFolder" ) ).Text = "Alt";
+				d.chkNoShow.Checked = true;
+				Ok( d );
+			} ) );
+			Assert.Contains( "ShowSSFolder=0", File.ReadAllText( "SFCGENEditor.ini" ) );
+		}
+
+		[Fact]
+		public void New_rom_map_dialog_refuses_an_empty_name_then_saves_the_new_map()
+		{
+			Prepare();
+			File.Delete( Path.Combine( "Settings", "RomMap.xml" ) );
+			bool stayedOpen = false;
+			Run( f => Assert.Equal( "TESTROM2", RomMapXMLInfo.RomName ), () =>
+			{
+				Answer( DialogResult.Yes );
+				WhenShown<ROMMAPInfoForm>( d =>
+				{
+					Answer( DialogResult.OK );
+					Ok( d );
+					Application.DoEvents();
+					stayedOpen = d.Visible;
+					d.txtROMName.Text = "TESTROM2";
+					d.txtROMSize.Text = "1MB";
+					d.rtxtComment.Text = "made by test";
+					Ok( d );
+				} );
+			} );
+			Assert.True( stayedOpen );
+			string map = File.ReadAllText( Path.Combine( "Settings", "RomMap.xml" ) );
+			Assert.Contains( "name=\"TESTROM2\"", map );
+			Assert.Contains( "made by test", map );
+		}
+
+		[Fact]
+		public void Rom_map_info_dialog_changes_hex_prefix_and_base_bank()
+		{
+			Prepare();
+			Run( f =>
+			{
+				string name = null;
+				WhenShown<ROMMAPInfoForm>( d =>
+				{
+					name = d.txtROMName.Text;
+					d.txtHexPrefix.Text = "0x";
+					d.txtROMBaseBank.Text = "C0";
+					Ok( d );
+				} );
+				Click( f, "ChangeROMMAPInfo_Click" );
+				Assert.Equal( "TESTROM", name );
+				Assert.Equal( "0x", UtilClass.HexPrefix );
+				Assert.Equal( "C0", RomMapXMLInfo.ROMBaseBank );
+				UtilClass.HexPrefix = "$";
+			} );
+		}
+
+		[Fact]
+		public void Version_dialog_names_the_loaded_plugin()
+		{
+			Prepare();
+			Run( f =>
+			{
+				string text = null;
+				WhenShown<VersionInfoForm>( d =>
+				{
+					text = ( (Label)Get( d, "lblInfo" ) ).Text;
+					Ok( d );
+				} );
+				Click( f, "VersionInfo_Click" );
+				Assert.Contains( "SFCGENEditor", text );
+				Assert.Contains( ( (ISFCEditorPlugin)Get( f, "Plugin" ) ).EditorName, text );
+			} );
+		}
+
+		[Fact]
+		public void Search_dialog_steps_through_the_tree_hits_and_reports_a_miss()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				f.LoadROM( rom );
+				f.ROMTreeV.Focus();
+				var selected = new List<string>();
+				string miss = null;
+				WhenShown<SearchForm>( d =>
+				{
+					var text = (ComboBox)Get( d, "cmbText" );
+					var next = (Button)Get( d, "btnNext" );
+					text.Text = "Sub";
+					next.PerformClick();
+					selected.Add( f.ROMTreeV.SelectedNode.Name );
+					next.PerformClick();
+					selected.Add( f.ROMTreeV.SelectedNode.Name );
+					( (Button)Get( d, "btnPrev" ) ).PerformClick();
+					selected.Add( f.ROMTreeV.SelectedNode.Name );
+					Answer( DialogResult.OK, t => miss = t );
+					text.Text = "NoSuchNode";
+					next.PerformClick();
+					d.Close();
+				} );
+				Click( f, "Search_Click" );
+				Assert.Equal( new[] { "$000010 Sub1", "$000020 Sub2", "$000010 Sub1" }, selected );
+				Assert.Contains( "NoSuchNode", miss );
+				Assert.Contains( "Sub", f.SearchingHistory );
+			} );
+		}
+
+		[Fact]
+		public void Import_dialog_refuses_a_reversed_range_then_writes_the_range()
+		{
+			string rom = Prepare();
+			string bin = Path.GetFullPath( "import.bin" );
+			File.WriteAllBytes( bin, Enumerable.Range( 0, 16 ).Select( i => (byte)( 0xA0 + i ) ).ToArray() );
+			Run( f =>
+			{
+				f.LoadROM( rom );
+				bool stayedOpen = false;
+				string done = null;
+				ChooseFile( bin, () => Input( "200", () => WhenShown<ImportOuterBinFileForm>( d =>
+				{
+					d.rdoRange.Checked = true;
+					( (TextBox)Get( d, "txtStartPos" ) ).Text = "8";
+					( (TextBox)Get( d, "txtEndPos" ) ).Text = "4";
+					Answer( DialogResult.OK );
+					Ok( d );
+					Application.DoEvents();
+					stayedOpen = d.Visible;
+					( (TextBox)Get( d, "txtStartPos" ) ).Text = "4";
+					( (TextBox)Get( d, "txtEndPos" ) ).Text = "7";
+					Answer( DialogResult.OK, t => done = t );
+					Ok( d );
+				} ) ) );
+				Click( f, "ImportBinaryFile_Click" );
+				Assert.True( stayedOpen );
+				Assert.Contains( "正常にインポート", done );
+				Assert.Equal( new byte[] { 0xFF, 0xA4, 0xA5, 0xA6, 0xA7, 0xFF }, SFCGENEditorGlobal.ROMAR.GetRange( 0x1FF, 6 ) );
+			} );
+		}
+
+		[Fact]
+		public void Import_of_a_whole_file_that_reaches_the_rom_end_fits()
+		{
+			string rom = Prepare();
+			string bin = Path.GetFullPath( "tail.bin" );
+			File.WriteAllBytes( bin, new byte[] { 1, 2, 3, 4 } );
+			Run( f =>
+			{
+				f.LoadROM( rom );
+				ChooseFile( bin, () => Input( "FFFC", () => WhenShown<ImportOuterBinFileForm>( d =>
+				{
+					d.rdoAll.Checked = true;
+					Answer( DialogResult.OK );
+					Ok( d );
+				} ) ) );
+				Click( f, "ImportBinaryFile_Click" );
+				Assert.Equal( new byte[] { 1, 2, 3, 4 }, SFCGENEditorGlobal.ROMAR.GetRange( 0xFFFC, 4 ) );
+			} );
+		}
+
+		[Fact]
+		public void Hex_editor_writes_an_edited_byte_of_the_second_page_and_cancel_keeps_the_rom()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				f.LoadROM( rom );
+				WhenShown<HexModeForm>( d =>
+				{
+					var box = (Be.Windows.Forms.HexBox)Get( d, "hexBox1" );
+					box.Page = 1;
+					( (DataGridView)Get( box, "grid" ) ).Rows[ 0 ].Cells[ 3 ].Value = "AB";
+					Ok( d );
+				} );
+				Click( f, "ShowOnHexEditor_Click" );
+				Assert.Equal( 0xAB, SFCGENEditorGlobal.ROMAR[ 0x203 ] );
+
+				WhenShown<HexModeForm>( d =>
+				{
+					var box = (Be.Windows.Forms.HexBox)Get( d, "hexBox1" );
+					( (DataGridView)Get( box, "grid" ) ).Rows[ 0 ].Cells[ 0 ].Value = "00";
+					( (Button)Get( d, "btnCancel" ) ).PerformClick();
+				} );
+				Click( f, "ShowOnHexEditor_Click" );
+				Assert.Equal( 0xC2, SFCGENEditorGlobal.ROMAR[ 0 ] );
 			} );
 		}
 	}

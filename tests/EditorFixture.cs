@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -72,13 +73,14 @@ namespace SFCGENEditor.Tests
 		}
 
 		/// <summary>Runs body on an STA thread with a new editor window made in the current folder.</summary>
-		public static void Run( Action<SFCGENEditorForm> body )
+		public static void Run( Action<SFCGENEditorForm> body, Action beforeStart = null )
 		{
 			Exception error = null;
 			var t = new Thread( () =>
 			{
 				try
 				{
+					if( beforeStart != null ) beforeStart();
 					using( var f = new SFCGENEditorForm() )
 					{
 						f.Show();
@@ -95,15 +97,15 @@ namespace SFCGENEditor.Tests
 		}
 
 		/// <summary>Accepts the next modal dialog of type T after fill has set it up.</summary>
-		public static void WhenShown<T>( Action<T> fill ) where T : Form
+		public static void WhenShown<T>( Action<T> fill, Func<T, bool> which = null ) where T : Form
 		{
 			var timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += ( s, e ) =>
 			{
-				foreach( Form f in Application.OpenForms )
+				foreach( Form f in Application.OpenForms.Cast<Form>().ToList() )
 				{
 					T d = f as T;
-					if( d != null && d.Visible )
+					if( d != null && d.Visible && ( which == null || which( d ) ) )
 					{
 						timer.Stop();
 						timer.Dispose();
@@ -113,6 +115,44 @@ namespace SFCGENEditor.Tests
 				}
 			};
 			timer.Start();
+		}
+
+		/// <summary>Answers the next message box with result; seen gets its text.</summary>
+		public static void Answer( DialogResult result, Action<string> seen = null )
+		{
+			WhenShown<Form>( m =>
+			{
+				if( seen != null ) seen( (string)Get( m, "msgbox_text" ) );
+				m.DialogResult = result;
+			}, m => m.GetType().Name == "MessageBoxForm" );
+		}
+
+		/// <summary>Types text into the next input dialog and accepts it.</summary>
+		public static void Input( string text, Action then = null )
+		{
+			WhenShown<InputStringForm>( d =>
+			{
+				( (TextBox)Get( d, "txtInput" ) ).Text = text;
+				if( then != null ) then();
+				( (Button)Get( d, "btnOK" ) ).PerformClick();
+			} );
+		}
+
+		/// <summary>Types path into the next open or save file dialog and accepts it.</summary>
+		public static void ChooseFile( string path, Action then = null )
+		{
+			WhenShown<Form>( d =>
+			{
+				var fd = Get( d, "owner" );
+				( (ComboBox)Get( fd, "fileNameComboBox" ) ).Text = path;
+				if( then != null ) then();
+				( (Button)Get( fd, "openSaveButton" ) ).PerformClick();
+			}, d => d.GetType().Name == "DialogForm" );
+		}
+
+		public static void Ok( Form d )
+		{
+			( (Button)Get( d, "btnOK" ) ).PerformClick();
 		}
 
 		public static object Get( object o, string name )

@@ -170,6 +170,7 @@ namespace SFCGENEditor
             ProgramList pl = ds.CreateDisassembledCode(tn.Name);
             ds.UpdateSRDefinitionInfo(ref pl);
             DataPartGridView.AutoGenerateColumns = true;
+            DataPartGridView.AllowUserToAddRows = false;
             DataPartGridView.ReadOnly = false;
             Bs1.DataSource = pl;
             DataPartGridView.DataSource = null;
