@@ -236,3 +236,151 @@ namespace SFCGENEditor.Tests
 		}
 	}
 }
+
+namespace SFCGENEditor.Tests
+{
+	using System.Windows.Forms;
+	using PluginBase;
+	using Xunit;
+	using static EditorFixture;
+
+	/// <summary>
+	/// The data-node manager and the table definition dialog it and Ctrl+T open.
+	/// </summary>
+	[Collection( "editor" )]
+	public class DataDefinitionDialogTests
+	{
+		private static void Define( DATAInforForm d, string start, string size, string count )
+		{
+			( (TextBox)Get( d, "txtStartAddr" ) ).Text = start;
+			( (TextBox)Get( d, "txtElementSize" ) ).Text = size;
+			( (TextBox)Get( d, "txtElementCount" ) ).Text = count;
+		}
+
+		private static void Press( Form d, string button )
+		{
+			( (Button)Get( d, button ) ).PerformClick();
+		}
+
+		private static TreeView Tree( ManageTreeDataNodeForm d )
+		{
+			return (TreeView)Get( d, "tvData" );
+		}
+
+		[Fact]
+		public void Manager_adds_a_folder_and_a_table_in_it_refusing_an_overlapping_start()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				bool stayedOpen = false;
+				WhenShown<ManageTreeDataNodeForm>( m =>
+				{
+					Input( "F" );
+					Press( m, "btnAddFolder" );
+					WhenShown<DATAInforForm>( d =>
+					{
+						d.txtDataName.Text = "T1";
+						Define( d, "100", "4", "2" );
+						( (DataGridView)Get( d, "dgFields" ) ).Rows.Add( "v", "正整数", 1, 0, 8 );
+						Answer( DialogResult.OK );
+						Ok( d );
+						Application.DoEvents();
+						stayedOpen = d.Visible;
+						Define( d, "200", "4", "2" );
+						Ok( d );
+					} );
+					Press( m, "btnAddData" );
+					Press( m, "btnCancel" );
+				} );
+				Click( f, "ManageDataTreeNode_Click" );
+				Assert.True( stayedOpen );
+				Assert.Equal( "F", f.ROMTreeV.Nodes.Find( "T1", true )[ 0 ].Parent.Name );
+				SFCGENEditorGlobal.ROMAR[ 0x205 ] = 0x42;
+				Select( f, "T1" );
+				Assert.Equal( new object[] { 255, 0x42 }, new[] { f.DataV.Rows[ 0 ].Cells[ "v" ].Value, f.DataV.Rows[ 1 ].Cells[ "v" ].Value } );
+				Assert.True( (bool)Get( f, "ROMMAPDirty" ) );
+			} );
+		}
+
+		[Fact]
+		public void Manager_removes_a_folder_moving_its_table_up_and_removes_a_definition_only()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				WhenShown<ManageTreeDataNodeForm>( m =>
+				{
+					Tree( m ).SelectedNode = Tree( m ).Nodes.Find( "Tables", true )[ 0 ];
+					Answer( DialogResult.Yes );
+					Press( m, "btnRemove" );
+					Assert.Equal( "Data", Tree( m ).Nodes.Find( "PtrTable", true )[ 0 ].Parent.Name );
+					Tree( m ).SelectedNode = Tree( m ).Nodes.Find( "PtrTable", true )[ 0 ];
+					Answer( DialogResult.No );
+					Press( m, "btnRemove" );
+					Press( m, "btnCancel" );
+				} );
+				Click( f, "ManageDataTreeNode_Click" );
+				Assert.Empty( f.ROMTreeV.Nodes.Find( "Tables", true ) );
+				Assert.Empty( f.ROMTreeV.Nodes.Find( "PtrTable", true ) );
+				Assert.Null( ( (ROMDataSet)Get( f, "ds" ) ).GetBP( "PtrTable" ) );
+				Assert.Equal( 0x30, SFCGENEditorGlobal.ROMAR[ 0x101 ] );
+			} );
+		}
+
+		[Fact]
+		public void Change_table_definition_sets_the_record_count_and_cancel_keeps_it()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				WhenShown<DATAInforForm>( d =>
+				{
+					Define( d, "100", "4", "2" );
+					Ok( d );
+				} );
+				Click( f, "ChangeTableDefinition_Click" );
+				Assert.Equal( 2, f.DataV.Rows.Count );
+				WhenShown<DATAInforForm>( d =>
+				{
+					Define( d, "100", "4", "3" );
+					Press( d, "btnCancel" );
+				} );
+				Click( f, "ChangeTableDefinition_Click" );
+				Assert.Equal( 2, f.DataV.Rows.Count );
+			} );
+		}
+
+		[Fact]
+		public void Additional_info_of_a_vstr_field_changes_its_source_column()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				string shownSource = null;
+				WhenShown<DATAInforForm>( d =>
+				{
+					WhenShown<VstrRefernceForm>( v =>
+					{
+						var src = (ComboBox)Get( v, "cmbSrc" );
+						shownSource = src.Text;
+						src.Text = "flag";
+						Ok( v );
+					} );
+					Call( Get( d, "dgFields" ), "OnCellContentClick", new DataGridViewCellEventArgs( 5, 2 ) );
+					Ok( d );
+				} );
+				Click( f, "ChangeTableDefinition_Click" );
+				Assert.Equal( "id", shownSource );
+				Assert.Equal( "Beta", f.DataV.Rows[ 0 ].Cells[ "label" ].Value );
+				Assert.Equal( "Gamma", f.DataV.Rows[ 1 ].Cells[ "label" ].Value );
+			} );
+		}
+	}
+}

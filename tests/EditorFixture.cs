@@ -80,21 +80,28 @@ namespace SFCGENEditor.Tests
 			{
 				try
 				{
+					// a fresh process starts with empty globals
+					SFCGENEditorGlobal.ROMAR.Clear();
 					if( beforeStart != null ) beforeStart();
 					using( var f = new SFCGENEditorForm() )
 					{
 						f.Show();
 						Application.DoEvents();
+						DialogFailure = null;
 						body( f );
+						if( DialogFailure != null ) throw DialogFailure;
 					}
 				}
 				catch( Exception ex ) { error = ex; }
 			} );
 			t.SetApartmentState( ApartmentState.STA );
 			t.Start();
-			if( !t.Join( TimeSpan.FromMinutes( 2 ) ) ) throw new TimeoutException();
+			if( !t.Join( TimeSpan.FromSeconds( 30 ) ) )
+				throw new TimeoutException( "left open: " + string.Join( ", ", Application.OpenForms.Cast<Form>().Select( o => o.GetType().Name + " " + o.Text ) ) );
 			if( error != null ) throw new Exception( "editor failed: " + error, error );
 		}
+
+		private static Exception DialogFailure;
 
 		/// <summary>Accepts the next modal dialog of type T after fill has set it up.</summary>
 		public static void WhenShown<T>( Action<T> fill, Func<T, bool> which = null ) where T : Form
@@ -109,7 +116,13 @@ namespace SFCGENEditor.Tests
 					{
 						timer.Stop();
 						timer.Dispose();
-						fill( d );
+						try { fill( d ); }
+						catch( Exception ex )
+						{
+							// a failed check inside a dialog closes it and fails the test afterwards
+							DialogFailure = DialogFailure ?? ex;
+							d.Close();
+						}
 						return;
 					}
 				}
@@ -148,6 +161,13 @@ namespace SFCGENEditor.Tests
 				if( then != null ) then();
 				( (Button)Get( fd, "openSaveButton" ) ).PerformClick();
 			}, d => d.GetType().Name == "DialogForm" );
+		}
+
+		/// <summary>Opens the ROM through File &gt; Open ROM, which then shows the ROM index.</summary>
+		public static void Open( SFCGENEditorForm f, string rom )
+		{
+			ChooseFile( rom );
+			Click( f, "OpenROM_Click" );
 		}
 
 		public static void Ok( Form d )

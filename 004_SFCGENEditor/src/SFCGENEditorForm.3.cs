@@ -993,10 +993,10 @@ namespace SFCGENEditor
 						for (int inserted = node[0].Nodes.Count - 1; inserted >= 0; inserted--)
 						{
 							TreeNode tns = node[0].Nodes[inserted];
-							TargetTopNode.Nodes.Remove(tns);
+							tns.Remove();
 							node[0].Parent.Nodes.Insert(node[0].Index + 1, tns);
 						}
-						TargetTopNode.Nodes.Remove(node[0]);
+						node[0].Remove();
 					}
 					RemoveNodeHistory(str);
 					if (DeleteData == DialogResult.Yes)

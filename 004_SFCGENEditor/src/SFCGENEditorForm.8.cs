@@ -57,6 +57,8 @@ namespace SFCGENEditor
                     DataPartGridView.ContextMenuStrip = null;
                     if (tn.Name == ROMDataSet.ROMIndex)
                     {
+                        // Mono は同じ BindingSource を再設定しても列を作り直さない
+                        DataPartGridView.DataSource = null;
                         RefreshROMIndex();
                         for (int i = 0; i < DataPartGridView.Columns.Count && i < ROMIndexColumnWidth.Count; i++)
                         {
