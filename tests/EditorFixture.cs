@@ -163,6 +163,23 @@ namespace SFCGENEditor.Tests
 			}, d => d.GetType().Name == "DialogForm" );
 		}
 
+		/// <summary>
+		/// Names the map after a game plug-in's target ROM through File &gt; Edit RomMap.xml info,
+		/// which loads the plug-in from the plugins folder beside the program. The test host's
+		/// program lies elsewhere, so the window is pointed at the tests' folder, where the build
+		/// puts plugins\.
+		/// </summary>
+		public static void UseGamePlugin( SFCGENEditorForm f, string targetRom )
+		{
+			typeof( SFCGENEditorForm ).GetField( "AppDir", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( f, AppDomain.CurrentDomain.BaseDirectory.TrimEnd( '/' ) + "/" );
+			WhenShown<ROMMAPInfoForm>( d =>
+			{
+				d.txtROMName.Text = targetRom;
+				Ok( d );
+			} );
+			Click( f, "ChangeROMMAPInfo_Click" );
+		}
+
 		/// <summary>Opens the ROM through File &gt; Open ROM, which then shows the ROM index.</summary>
 		public static void Open( SFCGENEditorForm f, string rom )
 		{
