@@ -218,6 +218,15 @@ namespace SFCGENEditor.Tests
 			Call( f, handler, f, EventArgs.Empty );
 		}
 
+		/// <summary>Types text into a cell as a user does, so that validation runs.</summary>
+		public static void Edit( DataGridView grid, int row, string column, string text )
+		{
+			grid.CurrentCell = grid.Rows[ row ].Cells[ column ];
+			grid.BeginEdit( true );
+			grid.EditingControl.Text = text;
+			grid.EndEdit();
+		}
+
 		public static void Select( SFCGENEditorForm f, string nodeName )
 		{
 			var tv = f.ROMTreeV;
