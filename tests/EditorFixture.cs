@@ -97,7 +97,7 @@ namespace SFCGENEditor.Tests
 			t.SetApartmentState( ApartmentState.STA );
 			t.Start();
 			if( !t.Join( TimeSpan.FromSeconds( 30 ) ) )
-				throw new TimeoutException( "left open: " + string.Join( ", ", Application.OpenForms.Cast<Form>().Select( o => o.GetType().Name + " " + o.Text ) ) );
+				throw new TimeoutException( "dialog failure: " + DialogFailure + " left open: " + string.Join( ", ", Application.OpenForms.Cast<Form>().Select( o => o.GetType().Name + " " + o.Text ) ) );
 			if( error != null ) throw new Exception( "editor failed: " + error, error );
 		}
 

@@ -827,9 +827,6 @@ namespace DQ3SFCPlugin
 		}
 		#endregion
 
-		/// <summary>
-		/// 編集メニューを開くとき、キャラグラ選択中ならキャラグラ差し替えメニューを追加する
-		/// </summary>
 		public bool ReadXml(string FileName)
 		{
 			return false;
@@ -840,6 +837,9 @@ namespace DQ3SFCPlugin
 			return false;
 		}
 
+		/// <summary>
+		/// 編集メニューを開くとき、キャラグラ選択中ならキャラグラ差し替えメニューを追加する
+		/// </summary>
 		public void Edit_DropDownOpening(ToolStripMenuItem EditMenu, object sender, EventArgs e)
 		{
 			// The import item is added again every time the menu opens, and the item that was last
