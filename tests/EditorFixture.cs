@@ -82,12 +82,15 @@ namespace SFCGENEditor.Tests
 				{
 					// a fresh process starts with empty globals
 					SFCGENEditorGlobal.ROMAR.Clear();
+					typeof( SFCGENEditorForm ).GetField( "ShortCutFileName", BindingFlags.Static | BindingFlags.NonPublic ).SetValue( null, "ShortCut.xml" );
 					if( beforeStart != null ) beforeStart();
 					using( var f = new SFCGENEditorForm() )
 					{
 						f.Show();
+						f.Activate();
 						Application.DoEvents();
 						DialogFailure = null;
+						Answered.Clear();
 						body( f );
 						if( DialogFailure != null ) throw DialogFailure;
 					}
@@ -102,6 +105,7 @@ namespace SFCGENEditor.Tests
 		}
 
 		private static Exception DialogFailure;
+		private static readonly System.Collections.Generic.HashSet<Form> Answered = new System.Collections.Generic.HashSet<Form>();
 
 		/// <summary>Accepts the next modal dialog of type T after fill has set it up.</summary>
 		public static void WhenShown<T>( Action<T> fill, Func<T, bool> which = null ) where T : Form
@@ -112,8 +116,10 @@ namespace SFCGENEditor.Tests
 				foreach( Form f in Application.OpenForms.Cast<Form>().ToList() )
 				{
 					T d = f as T;
-					if( d != null && d.Visible && ( which == null || which( d ) ) )
+					// a dialog that was answered may still count as visible while it closes
+					if( d != null && d.Visible && !Answered.Contains( d ) && ( which == null || which( d ) ) )
 					{
+						Answered.Add( d );
 						timer.Stop();
 						timer.Dispose();
 						try { fill( d ); }

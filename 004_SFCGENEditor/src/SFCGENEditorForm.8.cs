@@ -77,6 +77,7 @@ namespace SFCGENEditor
                         BinaryPosition bp = ds.GetBP(tn.Name);
                         if (bp == null)
                         {
+                            DataPartGridView.DataSource = null;
                             Bs1.DataSource = null;
                             SetRangeInfo(tn.Name);
                         }
@@ -133,8 +134,8 @@ namespace SFCGENEditor
             DataPartGridView.AllowUserToAddRows = false;
             DataPartGridView.AllowUserToDeleteRows = false;
             DataPartGridView.ReadOnly = ReadOnlyMode;
-            Bs1.DataSource = dt;
             DataPartGridView.DataSource = null;
+            Bs1.DataSource = dt;
             DataPartGridView.DataSource = Bs1;
             for (int i = 0; td != null && i < td.Count && i < DataPartGridView.Columns.Count; i++)
             {
@@ -174,8 +175,8 @@ namespace SFCGENEditor
             DataPartGridView.AutoGenerateColumns = true;
             DataPartGridView.AllowUserToAddRows = false;
             DataPartGridView.ReadOnly = false;
-            Bs1.DataSource = pl;
             DataPartGridView.DataSource = null;
+            Bs1.DataSource = pl;
             DataPartGridView.DataSource = Bs1;
             for (int i = 0; i < DataPartGridView.Columns.Count; i++)
             {
@@ -464,6 +465,8 @@ namespace SFCGENEditor
             if (!ROMTreeView.Nodes.Contains(DummyDataNodeTop))
                 ROMTreeView.Nodes.Insert(0, DummyDataNodeTop);
             ROMTreeView.EndUpdate();
+            // 並べ替えた表を結んだまま空にすると Mono の DataGridView が例外を出す
+            DataPartGridView.DataSource = null;
             Bs1.DataSource = null;
             pictureBox1.Image = null;
             ROMBinaryImage.Text = string.Empty;

@@ -1,0 +1,227 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PluginBase;
+using Xunit;
+using static SFCGENEditor.Tests.EditorFixture;
+
+namespace SFCGENEditor.Tests
+{
+	/// <summary>
+	/// The window's File, Move, View and Tools commands on the test image and map of EditorFixture.
+	/// </summary>
+	[Collection( "editor" )]
+	public class WindowTests
+	{
+		private static int Row( SFCGENEditorForm f )
+		{
+			return f.DataV.CurrentCell.RowIndex;
+		}
+
+		[Fact]
+		public void Close_rom_offers_to_save_the_edited_image_and_shows_the_empty_tree_again()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				f.DataV.Rows[ 0 ].Cells[ "flag" ].Value = 0x66;
+				Answer( DialogResult.Yes );
+				Click( f, "CloseROM_Click" );
+				Assert.Equal( 0x66, File.ReadAllBytes( rom )[ 0x103 ] );
+				Assert.Empty( SFCGENEditorGlobal.ROMAR );
+				Assert.Empty( f.ROMTreeV.Nodes.Find( "PtrTable", true ) );
+				Assert.Equal( "SFCGENEditor", f.Text );
+			} );
+		}
+
+		[Fact]
+		public void Exit_saves_the_edited_image_first_and_closes_on_the_next_exit()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				f.DataV.Rows[ 0 ].Cells[ "flag" ].Value = 0x67;
+				Answer( DialogResult.Yes );
+				Click( f, "Exit_Click" );
+				Assert.Equal( 0x67, File.ReadAllBytes( rom )[ 0x103 ] );
+				Assert.False( f.IsDisposed );
+				Click( f, "Exit_Click" );
+				Assert.True( f.IsDisposed );
+			} );
+		}
+
+		[Fact]
+		public void Reload_pdtables_relabels_the_vstr_column()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				File.WriteAllText( Path.Combine( "Settings", "PDTables", "Names.csv" ), "Uno\nDos\nTres\n" );
+				Click( f, "ReloadPDTables_Click" );
+				Assert.Equal( new[] { "Uno", "Dos", "Tres", "Uno" }, f.DataV.Rows.Cast<DataGridViewRow>().Select( r => r.Cells[ "label" ].Value.ToString() ) );
+			} );
+		}
+
+		[Fact]
+		public void Reload_rom_map_reads_the_changed_map_and_keeps_the_image_open()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				string map = Path.Combine( "Settings", "RomMap.xml" );
+				File.WriteAllText( map, File.ReadAllText( map ).Replace( "PtrTable", "Pointers" ) );
+				Click( f, "ReloadROMMAP_Click" );
+				Assert.Empty( f.ROMTreeV.Nodes.Find( "PtrTable", true ) );
+				Select( f, "Pointers" );
+				Assert.Equal( 4, f.DataV.Rows.Count );
+			} );
+		}
+
+		[Fact]
+		public void Back_and_forward_follow_the_node_history()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				Select( f, "$000000 Init" );
+				Click( f, "MovePrev_Click" );
+				Assert.Equal( "PtrTable", f.ROMTreeV.SelectedNode.Name );
+				Assert.Equal( 4, f.DataV.Rows.Count );
+				Click( f, "MovePrev_Click" );
+				Assert.Equal( ROMDataSet.ROMIndex, f.ROMTreeV.SelectedNode.Name );
+				Click( f, "MoveNext_Click" );
+				Click( f, "MoveNext_Click" );
+				Assert.Equal( "$000000 Init", f.ROMTreeV.SelectedNode.Name );
+			} );
+		}
+
+		[Fact]
+		public void Jump_to_current_position_selects_the_nodes_row_in_the_rom_index()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				Click( f, "JumpToCurrentPosInROMMAP_Click" );
+				Assert.Equal( ROMDataSet.ROMIndex, f.ROMTreeV.SelectedNode.Name );
+				Assert.Equal( "PtrTable", f.DataV.Rows[ Row( f ) ].Cells[ ROMIndexDictionary.name ].Value );
+			} );
+		}
+
+		[Fact]
+		public void Shortcut_file_adds_a_jump_item_to_the_move_menu()
+		{
+			string rom = Prepare();
+			File.WriteAllText( Path.Combine( "Settings", "ShortCut.xml" ), "<SHORTCUT><ITEM node=\"PtrTable\" key=\"1\"/></SHORTCUT>" );
+			Run( f =>
+			{
+				Open( f, rom );
+				var item = ( (ToolStripMenuItem)Get( f, "MoveToolStripMenuItem" ) ).DropDownItems.Cast<ToolStripItem>().OfType<ToolStripMenuItem>().Single( i => i.Text == "PtrTable" );
+				Assert.Equal( Keys.Control | Keys.Shift | Keys.D1, item.ShortcutKeys );
+				item.PerformClick();
+				Assert.Equal( "PtrTable", f.ROMTreeV.SelectedNode.Name );
+			} );
+		}
+
+		[Fact]
+		public void Line_jump_takes_decimal_and_prefixed_hex_row_numbers()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				Input( "2" );
+				Click( f, "LineJump_Click" );
+				Assert.Equal( 2, Row( f ) );
+				Input( "$3" );
+				Click( f, "LineJump_Click" );
+				Assert.Equal( 3, Row( f ) );
+			} );
+		}
+
+		[Fact]
+		public void Address_jump_selects_the_rom_index_row_or_elsewhere_the_tables_record()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Click( f, "MoveToData_Click" );
+				Input( "109" );
+				Click( f, "AddressJump_Click" );
+				Assert.Equal( ROMDataSet.ROMIndex, f.ROMTreeV.SelectedNode.Name );
+				Assert.Equal( "PtrTable", f.DataV.Rows[ Row( f ) ].Cells[ ROMIndexDictionary.name ].Value );
+				// away from the ROM index the jump goes through the tree
+				Select( f, "$000000 Init" );
+				Input( "109" );
+				Click( f, "AddressJump_Click" );
+				Assert.Equal( "PtrTable", f.ROMTreeV.SelectedNode.Name );
+				Assert.Equal( 2, Row( f ) );
+			} );
+		}
+
+		[Fact]
+		public void Quick_lookup_lists_the_entries_holding_an_address()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				string found = null, none = null;
+				Input( "105" );
+				Answer( DialogResult.OK, t => found = t );
+				Click( f, "QuickSearch_Click" );
+				Assert.Contains( "PtrTable", found );
+				Input( "20000" );
+				Answer( DialogResult.OK, t => none = t );
+				Click( f, "QuickSearch_Click" );
+				Assert.Equal( "該当する項目は存在しません", none );
+			} );
+		}
+
+		[Fact]
+		public void Show_mx_flags_toggles_the_program_list_columns()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000000 Init" );
+				bool before = f.DataV.Columns[ 4 ].Visible;
+				Click( f, "ShowMXStatus_Click" );
+				Assert.Equal( !before, f.DataV.Columns[ 4 ].Visible );
+				Assert.Equal( !before, f.DataV.Columns[ 5 ].Visible );
+			} );
+		}
+
+		[Fact]
+		public void Copy_format_adds_the_prefix_converts_to_decimal_or_leaves_hex_cells()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				f.DataV.ClearSelection();
+				f.DataV.Rows[ 0 ].Cells[ "ptr" ].Selected = true;
+				Click( f, "AddPrefix_Click" );
+				Assert.Equal( "$8030", f.DataV.GetClipboardContent().GetText().Trim() );
+				Click( f, "ConvertToDec_Click" );
+				Assert.Equal( "32816", f.DataV.GetClipboardContent().GetText().Trim() );
+				Click( f, "NoConvert_Click" );
+				Assert.Equal( "8030", f.DataV.GetClipboardContent().GetText().Trim() );
+			} );
+		}
+	}
+}
