@@ -25,7 +25,7 @@ namespace SFCGENEditor.Tests
           <ELEM name=""id"" type=""uint"" bytepos=""0"" bitpos=""0"" bitsize=""8""/>
           <ELEM name=""label"" type=""vstr"" src=""id"" relation=""Names"" elem=""Disp""/>
           <ELEM name=""ptr"" type=""sa2"" bytepos=""1"" bitpos=""0"" bitsize=""16""><VIEW fmt=""X4""/></ELEM>
-          <ELEM name=""flag"" type=""uint"" bytepos=""3"" bitpos=""0"" bitsize=""8""/>
+          <ELEM name=""flag"" type=""uint"" bytepos=""3"" bitpos=""0"" bitsize=""8""><VIEW fmt=""X2""/></ELEM>
         </DNODE>
       </DNODE>
     </DATA>

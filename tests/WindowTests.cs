@@ -225,3 +225,137 @@ namespace SFCGENEditor.Tests
 		}
 	}
 }
+
+namespace SFCGENEditor.Tests
+{
+	using System.Linq;
+	using System.Windows.Forms;
+	using PluginBase;
+	using Xunit;
+	using static EditorFixture;
+
+	/// <summary>
+	/// The Edit menu's and the data grid's commands on PtrTable (0x100, four records of id, ptr, flag).
+	/// </summary>
+	[Collection( "editor" )]
+	public class EditCommandTests
+	{
+		private static byte[] Bytes( int at, int count )
+		{
+			return SFCGENEditorGlobal.ROMAR.GetRange( at, count ).ToArray();
+		}
+
+		private static int Count( SFCGENEditorForm f, string table )
+		{
+			return ( (ROMDataSet)Get( f, "ds" ) ).GetBP( table ).ElementCount;
+		}
+
+		private static void OpenTable( SFCGENEditorForm f, string rom )
+		{
+			Open( f, rom );
+			Select( f, "PtrTable" );
+		}
+
+		[Fact]
+		public void Typed_cell_value_is_written_and_one_out_of_the_fields_range_is_refused()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				Edit( f.DataV, 0, "flag", "31" );
+				Assert.Equal( 0x1F, SFCGENEditorGlobal.ROMAR[ 0x103 ] );
+				string refused = null;
+				Answer( DialogResult.OK, t => refused = t );
+				Edit( f.DataV, 1, "flag", "300" );
+				f.DataV.CancelEdit();
+				Assert.NotNull( refused );
+				Assert.Equal( 0x02, SFCGENEditorGlobal.ROMAR[ 0x107 ] );
+			} );
+		}
+
+		[Fact]
+		public void Paste_from_clipboard_fills_cells_from_the_current_one_down()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				Clipboard.SetText( "7\r\n8\r\n" );
+				f.DataV.CurrentCell = f.DataV.Rows[ 1 ].Cells[ "flag" ];
+				Answer( DialogResult.Yes );
+				Click( f, "PasteFromClipboard_Click" );
+				Assert.Equal( new byte[] { 7 }, Bytes( 0x107, 1 ) );
+				Assert.Equal( new byte[] { 8 }, Bytes( 0x10B, 1 ) );
+			} );
+		}
+
+		[Fact]
+		public void Record_count_and_record_size_change_into_free_space()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				Input( "5", () => Answer( DialogResult.Yes ) );
+				Click( f, "ChangeElementCount_Click" );
+				Assert.Equal( 5, Count( f, "PtrTable" ) );
+				Assert.Equal( 5, f.DataV.Rows.Count );
+				Input( "5", () => Answer( DialogResult.Yes ) );
+				Click( f, "ChangeElementSize_Click" );
+				Assert.Equal( 5, ( (ROMDataSet)Get( f, "ds" ) ).GetBP( "PtrTable" ).ElementSize );
+				Assert.Equal( 0x118, ( (ROMDataSet)Get( f, "ds" ) ).GetBP( "PtrTable" ).EndPos );
+			} );
+		}
+
+		[Fact]
+		public void Copy_given_record_overwrites_the_current_one()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				f.DataV.CurrentCell = f.DataV.Rows[ 3 ].Cells[ "flag" ];
+				Input( "1", () => Answer( DialogResult.Yes ) );
+				Click( f, "CopySpecifiedRecord_Click" );
+				Assert.Equal( new byte[] { 0x01, 0x30, 0x80, 0x02 }, Bytes( 0x10C, 4 ) );
+			} );
+		}
+
+		[Fact]
+		public void Record_insert_and_remove_shift_the_following_records()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				f.DataV.CurrentCell = f.DataV.Rows[ 1 ].Cells[ "flag" ];
+				Input( "1", () => Answer( DialogResult.Yes ) );
+				Click( f, "InsertRecord_Click" );
+				Assert.Equal( 5, Count( f, "PtrTable" ) );
+				Assert.Equal( new byte[] { 0, 0, 0, 0, 0x01, 0x30, 0x80, 0x02 }, Bytes( 0x104, 8 ) );
+				f.DataV.CurrentCell = f.DataV.Rows[ 1 ].Cells[ "flag" ];
+				Input( "2", () => Answer( DialogResult.Yes ) );
+				Click( f, "RemoveRecord_Click" );
+				Assert.Equal( 3, Count( f, "PtrTable" ) );
+				Assert.Equal( new byte[] { 0x02, 0x40, 0x80, 0x03 }, Bytes( 0x104, 4 ) );
+			} );
+		}
+
+		[Fact]
+		public void Move_within_rom_moves_the_selected_index_entry_to_free_space()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				var row = f.DataV.Rows.Cast<DataGridViewRow>().Single( r => (string)r.Cells[ ROMIndexDictionary.name ].Value == "PtrTable" );
+				f.DataV.CurrentCell = row.Cells[ 1 ];
+				Input( "200" );
+				Click( f, "ChangePos_Click" );
+				Assert.Equal( 0x200, ( (ROMDataSet)Get( f, "ds" ) ).GetBP( "PtrTable" ).StartPos );
+				Assert.Equal( new byte[] { 0x00, 0x30, 0x80, 0x01 }, Bytes( 0x200, 4 ) );
+			} );
+		}
+	}
+}
