@@ -359,3 +359,190 @@ namespace SFCGENEditor.Tests
 		}
 	}
 }
+
+namespace SFCGENEditor.Tests
+{
+	using System;
+	using System.Linq;
+	using System.Windows.Forms;
+	using PluginBase;
+	using Xunit;
+	using static EditorFixture;
+
+	/// <summary>
+	/// Subroutine (SR) commands, the program listing's commands and the searches on the test image:
+	/// Init (0x00) calls Sub1 (0x10, JSR) and Sub2 (0x20, which ends in RTL although the map does
+	/// not declare it long).
+	/// </summary>
+	[Collection( "editor" )]
+	public class ProgramCommandTests
+	{
+		private static string[] ProgramNodes( SFCGENEditorForm f )
+		{
+			return f.ROMTreeV.Nodes.Find( "Program", false )[ 0 ].Nodes.Cast<TreeNode>().Select( n => n.Name ).ToArray();
+		}
+
+		/// <summary>The test map with Sub2 declared short (2, a mismatch with its RTL) or long (3).</summary>
+		private static string Sub2CallType( int ct )
+		{
+			return RomMap.Replace( "<PNODE name=\"Sub2\"", "<PNODE name=\"Sub2\" ct=\"" + ct + "\"" );
+		}
+
+		private static void WaitUntil( Func<bool> done )
+		{
+			for( int i = 0; i < 200 && !done(); i++ )
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep( 10 );
+			}
+		}
+
+		[Fact]
+		public void Define_new_sr_adds_its_node_and_listing()
+		{
+			byte[] image = EditorFixture.Rom();
+			Put( image, 0x60, 0xEA, 0x60 );
+			string rom = Prepare( rom: image );
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000000 Init" );
+				WhenShown<SRInfoForm>( d =>
+				{
+					( (TextBox)Get( d, "textSRName" ) ).Text = "Sub3";
+					( (TextBox)Get( d, "textStartAddr" ) ).Text = "$000060";
+					( (TextBox)Get( d, "textEndAddr" ) ).Text = "$000061";
+					( (ComboBox)Get( d, "cmbReturnType" ) ).SelectedIndex = 1;
+					Ok( d );
+				} );
+				Click( f, "DefineNewSR_Click" );
+				Assert.Contains( "$000060 Sub3", ProgramNodes( f ) );
+				Select( f, "$000060 Sub3" );
+				Assert.Equal( 2, f.DataV.Rows.Count );
+			} );
+		}
+
+		[Fact]
+		public void Change_sr_definition_renames_its_node()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000010 Sub1" );
+				WhenShown<SRInfoForm>( d =>
+				{
+					( (TextBox)Get( d, "textSRName" ) ).Text = "Helper";
+					Ok( d );
+				} );
+				Click( f, "ChangeSRInfo_Click" );
+				Assert.Contains( "$000010 Helper", ProgramNodes( f ) );
+				Assert.DoesNotContain( "$000010 Sub1", ProgramNodes( f ) );
+			} );
+		}
+
+		[Fact]
+		public void Delete_sr_definition_with_its_bytes_fills_them_with_ff()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000010 Sub1" );
+				Answer( DialogResult.Yes );
+				Click( f, "RemoveSRInfo_Click" );
+				Assert.DoesNotContain( "$000010 Sub1", ProgramNodes( f ) );
+				Assert.All( SFCGENEditorGlobal.ROMAR.GetRange( 0x10, 5 ), b => Assert.Equal( 0xFF, b ) );
+			} );
+		}
+
+		[Fact]
+		public void Check_sr_definitions_reports_a_routine_whose_return_contradicts_its_call_type()
+		{
+			string rom = Prepare( map: Sub2CallType( 2 ) );
+			Run( f =>
+			{
+				Open( f, rom );
+				string wrong = null;
+				Answer( DialogResult.OK, t => { wrong = t; Answer( DialogResult.OK ); } );
+				Click( f, "CheckSRCallType_Click" );
+				Assert.StartsWith( "1\r\n$000020 Sub2", wrong );
+			} );
+		}
+
+		[Fact]
+		public void Leaving_a_listing_that_contradicts_its_call_type_offers_to_edit_it()
+		{
+			string rom = Prepare( map: Sub2CallType( 2 ) );
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000020 Sub2" );
+				string asked = null;
+				Answer( DialogResult.No, t => asked = t );
+				Select( f, "PtrTable" );
+				Assert.Contains( "SRの定義(6B, 60)と実装が異なっています", asked );
+				Assert.Equal( "PtrTable", f.ROMTreeV.SelectedNode.Name );
+			} );
+		}
+
+		[Fact]
+		public void Deleting_selected_lines_removes_their_bytes_from_the_routine()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000010 Sub1" );
+				f.DataV.ClearSelection();
+				f.DataV.Rows[ 1 ].Cells[ 0 ].Selected = true;
+				Answer( DialogResult.Yes );
+				Click( f, "RemoveRows_Click" );
+				var pl = (ProgramList)( (BindingSource)Get( f, "Bs1" ) ).DataSource;
+				Assert.DoesNotContain( pl, p => p.Source.StartsWith( "LDA" ) );
+				Assert.Equal( 0x60, SFCGENEditorGlobal.ROMAR[ 0x12 ] );
+			} );
+		}
+
+		[Fact]
+		public void Double_click_opens_a_rom_index_entry_and_a_called_routine()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				int row = f.DataV.Rows.Cast<DataGridViewRow>().Single( r => (string)r.Cells[ ROMIndexDictionary.name ].Value == "$000000 Init" ).Index;
+				Call( f, "dataGridView1_CellDoubleClick", f.DataV, new DataGridViewCellEventArgs( 1, row ) );
+				Assert.Equal( "$000000 Init", f.ROMTreeV.SelectedNode.Name );
+				var pl = (ProgramList)( (BindingSource)Get( f, "Bs1" ) ).DataSource;
+				int jsr = pl.IndexOf( pl.Single( p => p.Source.StartsWith( "JSR" ) ) );
+				Call( f, "dataGridView1_CellDoubleClick", f.DataV, new DataGridViewCellEventArgs( 0, jsr ) );
+				Assert.Equal( "$000010 Sub1", f.ROMTreeV.SelectedNode.Name );
+			} );
+		}
+
+		[Fact]
+		public void Binary_pattern_search_and_callers_of_a_routine_list_their_addresses()
+		{
+			string rom = Prepare( map: Sub2CallType( 3 ) );
+			Run( f =>
+			{
+				Open( f, rom );
+				Click( f, "SearchByPattern_Click" );
+				var search = (SearchByHexPatternForm)Get( f, "Sbhp" );
+				var results = (ListView)Get( search, "lvResult" );
+				( (ComboBox)Get( search, "cmbSearchString" ) ).Text = "A9 34 12";
+				( (Button)Get( search, "btnOK" ) ).PerformClick();
+				WaitUntil( () => !search.Searching );
+				Assert.Contains( results.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any( s => s.Text.Contains( "000002" ) ) );
+
+				// Init calls the long routine Sub2 with JSL $008020 at 0x000008
+				Select( f, "$000020 Sub2" );
+				Click( f, "SearchCallSR_Click" );
+				WaitUntil( () => !search.Searching );
+				Assert.Equal( "22 20 80 00", ( (ComboBox)Get( search, "cmbSearchString" ) ).Text );
+				Assert.Contains( results.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any( s => s.Text.Contains( "000008" ) ) );
+			} );
+		}
+	}
+}
