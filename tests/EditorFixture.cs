@@ -93,6 +93,9 @@ namespace SFCGENEditor.Tests
 						Answered.Clear();
 						body( f );
 						if( DialogFailure != null ) throw DialogFailure;
+						// windows the test left open (search, palette) go with their thread
+						foreach( Form o in Application.OpenForms.Cast<Form>().ToArray() )
+							if( o != f ) o.Dispose();
 					}
 				}
 				catch( Exception ex ) { error = ex; }
@@ -113,7 +116,10 @@ namespace SFCGENEditor.Tests
 			var timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += ( s, e ) =>
 			{
-				foreach( Form f in Application.OpenForms.Cast<Form>().ToList() )
+				Form[] open;
+				try { open = Application.OpenForms.Cast<Form>().ToArray(); }
+				catch( InvalidOperationException ) { return; }
+				foreach( Form f in open )
 				{
 					T d = f as T;
 					// a dialog that was answered may still count as visible while it closes
