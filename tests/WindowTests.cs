@@ -206,6 +206,59 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void File_menu_enables_save_close_and_header_only_with_an_image()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				var save = (ToolStripMenuItem)Get( f, "SaveROM" );
+				var close = (ToolStripMenuItem)Get( f, "CloseROM" );
+				Call( f, "FileMenu_DropDownOpening", f, System.EventArgs.Empty );
+				Assert.False( save.Enabled || close.Enabled );
+				Open( f, rom );
+				Call( f, "FileMenu_DropDownOpening", f, System.EventArgs.Empty );
+				Assert.True( save.Enabled && close.Enabled );
+			} );
+		}
+
+		[Fact]
+		public void Save_with_checksum_auto_adjust_writes_checksum_and_complement()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				WhenShown<ROMInfoForm>( d =>
+				{
+					d.CheckSumAutoAdjust.Checked = true;
+					Ok( d );
+				} );
+				Click( f, "EditROMInfo_Click" );
+				Click( f, "SaveROM_Click" );
+				byte[] saved = File.ReadAllBytes( rom );
+				int sum = saved[ 0x7FDE ] | saved[ 0x7FDF ] << 8;
+				Assert.Equal( ROMBasicInfo.ROMCheckSum, sum );
+				Assert.Equal( 0xFFFF, sum + ( saved[ 0x7FDC ] | saved[ 0x7FDD ] << 8 ) );
+			} );
+			Assert.Contains( "CheckSumAutoAdjust=1", File.ReadAllText( "SFCGENEditor.ini" ) );
+		}
+
+		[Fact]
+		public void Each_view_gives_the_grid_its_context_menu()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Assert.Same( Get( f, "RomIndexMenuStrip" ), f.DataV.ContextMenuStrip );
+				Select( f, "PtrTable" );
+				Assert.Same( Get( f, "DataGridMenuStrip" ), f.DataV.ContextMenuStrip );
+				Select( f, "$000000 Init" );
+				Assert.Same( Get( f, "ProgramMenuStrip" ), f.DataV.ContextMenuStrip );
+			} );
+		}
+
+		[Fact]
 		public void Copy_format_adds_the_prefix_converts_to_decimal_or_leaves_hex_cells()
 		{
 			string rom = Prepare();
