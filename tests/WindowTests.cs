@@ -259,6 +259,25 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Focus_commands_move_the_focus_between_the_panes()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Click( f, "MoveToTreeView_Click" );
+				Application.DoEvents();
+				Assert.True( f.ROMTreeV.Focused );
+				Click( f, "MoveToData_Click" );
+				Application.DoEvents();
+				Assert.True( f.DataV.Focused );
+				Click( f, "MoveToAdditional_Click" );
+				Application.DoEvents();
+				Assert.True( ( (Control)Get( f, "ROMBinaryImage" ) ).Focused );
+			} );
+		}
+
+		[Fact]
 		public void Copy_format_adds_the_prefix_converts_to_decimal_or_leaves_hex_cells()
 		{
 			string rom = Prepare();
