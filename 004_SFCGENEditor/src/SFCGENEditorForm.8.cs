@@ -552,6 +552,8 @@ namespace SFCGENEditor
             ROMTreeView.Nodes.Add(root);
             ROMTreeView.EndUpdate();
             ROMTreeView.AfterSelect += tveh;
+            // ノードを選ぶまではデータ表の表示にしておく
+            ShowImageControls(false);
         }
 
         private void SaveRomMapXML()
