@@ -116,10 +116,7 @@ namespace SFCGENEditor.Tests
 			var timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += ( s, e ) =>
 			{
-				Form[] open;
-				try { open = Application.OpenForms.Cast<Form>().ToArray(); }
-				catch( InvalidOperationException ) { return; }
-				foreach( Form f in open )
+				foreach( Form f in Application.OpenForms.Cast<Form>().ToArray() )
 				{
 					T d = f as T;
 					// a dialog that was answered may still count as visible while it closes

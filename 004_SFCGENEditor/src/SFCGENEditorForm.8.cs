@@ -57,7 +57,7 @@ namespace SFCGENEditor
                     DataPartGridView.ContextMenuStrip = null;
                     if (tn.Name == ROMDataSet.ROMIndex)
                     {
-                        // Mono は同じ BindingSource を再設定しても列を作り直さない
+                        // RefreshROMIndex は表を結んだまま Bs1 を入れ替えるので、BindGrid と同じ理由で先に外す
                         DataPartGridView.DataSource = null;
                         RefreshROMIndex();
                         for (int i = 0; i < DataPartGridView.Columns.Count && i < ROMIndexColumnWidth.Count; i++)
@@ -77,8 +77,7 @@ namespace SFCGENEditor
                         BinaryPosition bp = ds.GetBP(tn.Name);
                         if (bp == null)
                         {
-                            DataPartGridView.DataSource = null;
-                            Bs1.DataSource = null;
+                            BindGrid(null);
                             SetRangeInfo(tn.Name);
                         }
                         else if (bp.Type is ROMIndexType_SR)
@@ -114,12 +113,23 @@ namespace SFCGENEditor
             }
         }
 
+        /// <summary>
+        /// 表を Bs1 経由で source に結び直す。Mono の DataGridView は、結んだままの Bs1 の中身が
+        /// 変わると例外を出し、同じ Bs1 を設定し直しても列を作り直さないので、いったん外す。
+        /// </summary>
+        private void BindGrid(object source)
+        {
+            DataPartGridView.DataSource = null;
+            Bs1.DataSource = source;
+            DataPartGridView.DataSource = Bs1;
+        }
+
         private void PrepareDataDataGrid(TreeNode tn)
         {
             DataDT dt = ds.CreateDataTable(tn.Name);
             if (dt == null)
             {
-                Bs1.DataSource = null;
+                BindGrid(null);
                 return;
             }
             TableDefinition td = ds.GetTableDefinition(tn.Name);
@@ -134,9 +144,7 @@ namespace SFCGENEditor
             DataPartGridView.AllowUserToAddRows = false;
             DataPartGridView.AllowUserToDeleteRows = false;
             DataPartGridView.ReadOnly = ReadOnlyMode;
-            DataPartGridView.DataSource = null;
-            Bs1.DataSource = dt;
-            DataPartGridView.DataSource = Bs1;
+            BindGrid(dt);
             for (int i = 0; td != null && i < td.Count && i < DataPartGridView.Columns.Count; i++)
             {
                 FieldDefinition fd = td[i];
@@ -175,9 +183,7 @@ namespace SFCGENEditor
             DataPartGridView.AutoGenerateColumns = true;
             DataPartGridView.AllowUserToAddRows = false;
             DataPartGridView.ReadOnly = false;
-            DataPartGridView.DataSource = null;
-            Bs1.DataSource = pl;
-            DataPartGridView.DataSource = Bs1;
+            BindGrid(pl);
             for (int i = 0; i < DataPartGridView.Columns.Count; i++)
             {
                 DataGridViewColumn col = DataPartGridView.Columns[i];
@@ -465,9 +471,7 @@ namespace SFCGENEditor
             if (!ROMTreeView.Nodes.Contains(DummyDataNodeTop))
                 ROMTreeView.Nodes.Insert(0, DummyDataNodeTop);
             ROMTreeView.EndUpdate();
-            // 並べ替えた表を結んだまま空にすると Mono の DataGridView が例外を出す
-            DataPartGridView.DataSource = null;
-            Bs1.DataSource = null;
+            BindGrid(null);
             pictureBox1.Image = null;
             ROMBinaryImage.Text = string.Empty;
             SetRangeInfo(string.Empty);
