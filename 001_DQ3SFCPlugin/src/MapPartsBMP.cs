@@ -278,6 +278,30 @@ namespace DQ3SFCPlugin
         {
             MapPartsStartPos = ds.GetMapParts2StartPos(index);
         }
+        protected override void SetBits(ByteArrayList ar, int startpos, int bmleft, int bmtop, int clstart, int rotate, bool transparent)
+        {
+            Rectangle rc = new Rectangle(0, 0, bm.Width, bm.Height);
+            BitmapData data = bm.LockBits(rc, ImageLockMode.ReadWrite, pixs);
+            IntPtr ptr = data.Scan0;
+            int size = data.Stride * bm.Height;
+            byte[] gb = new byte[size];
+            Marshal.Copy(ptr, gb, 0, size);
+            for (int i = 0; i < 8; i++)
+            {
+                // 行 n はバイト 2n (ビット0) と 2n+1 (ビット1)
+                int line1 = ar.Get1Byte(startpos + i * 2);
+                int line2 = ar.Get1Byte(startpos + i * 2 + 1);
+                // rotate のビット1で上下反転
+                int linePos = (bmtop + ((rotate & 2) == 2 ? 7 - i : i)) * data.Stride + bmleft;
+                for (int j = 0; j < 8; j++)
+                {
+                    // 1画素1バイト、rotate のビット0で左右反転
+                    gb[linePos + ((rotate & 1) == 1 ? 7 - j : j)] = (byte)((line1 >> 7 - j & 1) + ((line2 >> 7 - j & 1) << 1) + clstart);
+                }
+            }
+            Marshal.Copy(gb, 0, ptr, size);
+            bm.UnlockBits(data);
+        }
         protected void AssembleBMP(ByteArrayList ar, DataRow dr)
         {
             bm = new Bitmap(Width, Height, PixelFormat.Format8bppIndexed);
