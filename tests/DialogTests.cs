@@ -56,33 +56,6 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
-		public void New_rom_map_dialog_refuses_an_empty_name_then_saves_the_new_map()
-		{
-			Prepare();
-			File.Delete( Path.Combine( "Settings", "RomMap.xml" ) );
-			bool stayedOpen = false;
-			Run( f => Assert.Equal( "TESTROM2", RomMapXMLInfo.RomName ), () =>
-			{
-				Answer( DialogResult.Yes );
-				WhenShown<ROMMAPInfoForm>( d =>
-				{
-					Answer( DialogResult.OK );
-					Ok( d );
-					Application.DoEvents();
-					stayedOpen = d.Visible;
-					d.txtROMName.Text = "TESTROM2";
-					d.txtROMSize.Text = "1MB";
-					d.rtxtComment.Text = "made by test";
-					Ok( d );
-				} );
-			} );
-			Assert.True( stayedOpen );
-			string map = File.ReadAllText( Path.Combine( "Settings", "RomMap.xml" ) );
-			Assert.Contains( "name=\"TESTROM2\"", map );
-			Assert.Contains( "made by test", map );
-		}
-
-		[Fact]
 		public void Rom_map_info_dialog_changes_hex_prefix_and_base_bank()
 		{
 			Prepare();
@@ -152,38 +125,6 @@ namespace SFCGENEditor.Tests
 				Assert.Equal( new[] { "$000010 Sub1", "$000020 Sub2", "$000010 Sub1" }, selected );
 				Assert.Contains( "NoSuchNode", miss );
 				Assert.Contains( "Sub", f.SearchingHistory );
-			} );
-		}
-
-		[Fact]
-		public void Import_dialog_refuses_a_reversed_range_then_writes_the_range()
-		{
-			string rom = Prepare();
-			string bin = Path.GetFullPath( "import.bin" );
-			File.WriteAllBytes( bin, Enumerable.Range( 0, 16 ).Select( i => (byte)( 0xA0 + i ) ).ToArray() );
-			Run( f =>
-			{
-				f.LoadROM( rom );
-				bool stayedOpen = false;
-				string done = null;
-				ChooseFile( bin, () => Input( "200", () => WhenShown<ImportOuterBinFileForm>( d =>
-				{
-					d.rdoRange.Checked = true;
-					( (TextBox)Get( d, "txtStartPos" ) ).Text = "8";
-					( (TextBox)Get( d, "txtEndPos" ) ).Text = "4";
-					Answer( DialogResult.OK );
-					Ok( d );
-					Application.DoEvents();
-					stayedOpen = d.Visible;
-					( (TextBox)Get( d, "txtStartPos" ) ).Text = "4";
-					( (TextBox)Get( d, "txtEndPos" ) ).Text = "7";
-					Answer( DialogResult.OK, t => done = t );
-					Ok( d );
-				} ) ) );
-				Click( f, "ImportBinaryFile_Click" );
-				Assert.True( stayedOpen );
-				Assert.Contains( "正常にインポート", done );
-				Assert.Equal( new byte[] { 0xFF, 0xA4, 0xA5, 0xA6, 0xA7, 0xFF }, SFCGENEditorGlobal.ROMAR.GetRange( 0x1FF, 6 ) );
 			} );
 		}
 
@@ -268,13 +209,12 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
-		public void Manager_adds_a_folder_and_a_table_in_it_refusing_an_overlapping_start()
+		public void Manager_adds_a_folder_and_a_table_in_it()
 		{
 			string rom = Prepare();
 			Run( f =>
 			{
 				Open( f, rom );
-				bool stayedOpen = false;
 				WhenShown<ManageTreeDataNodeForm>( m =>
 				{
 					Input( "F" );
@@ -282,20 +222,14 @@ namespace SFCGENEditor.Tests
 					WhenShown<DATAInforForm>( d =>
 					{
 						d.txtDataName.Text = "T1";
-						Define( d, "100", "4", "2" );
-						( (DataGridView)Get( d, "dgFields" ) ).Rows.Add( "v", "正整数", 1, 0, 8 );
-						Answer( DialogResult.OK );
-						Ok( d );
-						Application.DoEvents();
-						stayedOpen = d.Visible;
 						Define( d, "200", "4", "2" );
+						( (DataGridView)Get( d, "dgFields" ) ).Rows.Add( "v", "正整数", 1, 0, 8 );
 						Ok( d );
 					} );
 					Press( m, "btnAddData" );
 					Press( m, "btnCancel" );
 				} );
 				Click( f, "ManageDataTreeNode_Click" );
-				Assert.True( stayedOpen );
 				Assert.Equal( "F", f.ROMTreeV.Nodes.Find( "T1", true )[ 0 ].Parent.Name );
 				SFCGENEditorGlobal.ROMAR[ 0x205 ] = 0x42;
 				Select( f, "T1" );

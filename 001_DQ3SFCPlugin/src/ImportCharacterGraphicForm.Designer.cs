@@ -71,7 +71,6 @@ namespace DQ3SFCPlugin
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(112, 126);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);
@@ -110,7 +109,6 @@ namespace DQ3SFCPlugin
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "キャラクタグラフィックのインポート";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ImportCharacterGraphicForm_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.picPreview)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

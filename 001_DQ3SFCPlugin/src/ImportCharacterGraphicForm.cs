@@ -17,7 +17,6 @@ namespace DQ3SFCPlugin
         public string errcause = string.Empty;
 
         private List<SNES4BPP> tiles;
-        private bool InputOK = true;
 
         public ImportCharacterGraphicForm()
         {
@@ -50,7 +49,6 @@ namespace DQ3SFCPlugin
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            InputOK = false;
             int index, paltype;
             try
             {
@@ -79,16 +77,7 @@ namespace DQ3SFCPlugin
             {
                 ROMDataSet.PluginHost.SetROMDirty();
             }
-            InputOK = true;
-        }
-
-        private void ImportCharacterGraphicForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (!InputOK)
-            {
-                e.Cancel = true;
-                InputOK = true;
-            }
+            DialogResult = DialogResult.OK;
         }
     }
 }

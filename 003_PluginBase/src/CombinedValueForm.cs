@@ -17,7 +17,6 @@ namespace PluginBase
 		public ROMDataSet ds;
 		public TableDefinition td;
 		private IContainer components;
-		private bool InputOK = true;
 		private CombinedValueScmFieldDT scmdt = new CombinedValueScmFieldDT();
 
 		/// <summary>複合整数の情報 (下位の部分から順)</summary>
@@ -47,7 +46,7 @@ namespace PluginBase
 		{
 			dgParts.EndEdit();
 			int total = 0;
-			InputOK = scmdt.Rows.Count > 0;
+			bool InputOK = scmdt.Rows.Count > 0;
 			foreach( System.Data.DataRow dr in scmdt.Rows )
 			{
 				int size = (int)dr[ CombinedValueScmFieldDT.bitsize ];
@@ -57,22 +56,13 @@ namespace PluginBase
 			}
 			if( !InputOK || total > 31 )
 			{
-				InputOK = false;
 				ErrorMessageBox.Show( "ビット長は1以上、合計31ビット以下で指定してください。", "入力エラー" );
 				return;
 			}
 			scmdt.ApplyScm( ref CVInfo.ScmList );
 			foreach( ScmElem scm in CVInfo.ScmList )
 				scm.type = ds.FieldTypeTable[ DefinedFieldTypeDictionary.Uint ];
-		}
-
-		private void CombinedValueForm_FormClosing( object sender, FormClosingEventArgs e )
-		{
-			if( !InputOK )
-			{
-				e.Cancel = true;
-				InputOK = true;
-			}
+			DialogResult = DialogResult.OK;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -109,7 +99,6 @@ namespace PluginBase
 			// 
 			// btnOK
 			// 
-			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOK.Location = new System.Drawing.Point( 188, 186 );
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size( 75, 23 );
@@ -145,7 +134,6 @@ namespace PluginBase
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "複合整数の設定";
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler( this.CombinedValueForm_FormClosing );
 			( (System.ComponentModel.ISupportInitialize)( this.dgParts ) ).EndInit();
 			this.ResumeLayout( false );
 			this.PerformLayout();

@@ -42,7 +42,6 @@ namespace PluginBase {
         public ROMDataSet ds;
         public TableDefinition td;
         private IContainer components;
-        private bool InputOK = true;
 
         /// <summary>サブルーチンに飛ぶ時の追加情報</summary>
         public SRAddrInfo SRInfo;
@@ -102,8 +101,6 @@ namespace PluginBase {
         private void btnOK_Click(System.Object sender, System.EventArgs e)
         {
             //値をチェック
-            InputOK = true;
-
             SRInfo.m = (cmbM.SelectedIndex == 0 ? true : false);
             SRInfo.x = (cmbX.SelectedIndex == 0 ? true : false);
             // Index 0 ("60") maps to call type 2 and index 1 ("6B") to 3; no selection (-1) also
@@ -126,22 +123,12 @@ namespace PluginBase {
                 }
                 catch
                 {
-                    // Any parse failure keeps the dialog open through FormClosing; the m, x and
-                    // call type values above have already been written to SRInfo by this point.
-                    InputOK = false;
+                    // Any parse failure keeps the dialog open; the m, x and call type values
+                    // above have already been written to SRInfo by this point.
+                    return;
                 }
             }
-
-        }
-
-        private void AdditionalDataDefinitionForm_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
-        {
-            // Cancelling the close keeps the dialog up so the user can correct the bank text after
-            // a failed parse.
-            if (!InputOK)
-            {
-                e.Cancel = true;
-            }
+            DialogResult = System.Windows.Forms.DialogResult.OK;
         }
 
         protected override void Dispose(bool disposing)
@@ -173,7 +160,6 @@ namespace PluginBase {
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(131, 89);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);
@@ -293,7 +279,6 @@ namespace PluginBase {
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "SRアドレス詳細設定";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.AdditionalDataDefinitionForm_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -23,7 +23,6 @@ namespace PluginBase
 		public ROMDataSet ds;
 		public TableDefinition td;
 		private IContainer components;
-		private bool InputOK = true;
 
 		/// <summary>仮想文字列の参照情報</summary>
 		public VstrRefInfo VstrInfo;
@@ -70,8 +69,7 @@ namespace PluginBase
 
 		private void btnOK_Click( object sender, EventArgs e )
 		{
-			InputOK = cmbSrc.Text.Trim() != string.Empty && cmbRelation.Text.Trim() != string.Empty && cmbElem.Text.Trim() != string.Empty;
-			if( !InputOK )
+			if( cmbSrc.Text.Trim() == string.Empty || cmbRelation.Text.Trim() == string.Empty || cmbElem.Text.Trim() == string.Empty )
 			{
 				ErrorMessageBox.Show( "参照元、参照テーブル、参照要素を指定してください。", "入力エラー" );
 				return;
@@ -80,15 +78,7 @@ namespace PluginBase
 			VstrInfo.rel = cmbRelation.Text.Trim();
 			VstrInfo.elem = cmbElem.Text.Trim();
 			VstrInfo.ad = chkAd.Checked;
-		}
-
-		private void VstrRefernceForm_FormClosing( object sender, FormClosingEventArgs e )
-		{
-			if( !InputOK )
-			{
-				e.Cancel = true;
-				InputOK = true;
-			}
+			DialogResult = DialogResult.OK;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -166,7 +156,6 @@ namespace PluginBase
 			// 
 			// btnOK
 			// 
-			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOK.Location = new System.Drawing.Point( 154, 128 );
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size( 75, 23 );
@@ -207,7 +196,6 @@ namespace PluginBase
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "仮想文字列の参照設定";
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler( this.VstrRefernceForm_FormClosing );
 			this.ResumeLayout( false );
 			this.PerformLayout();
 		}

@@ -138,7 +138,6 @@ namespace SFCGENEditor
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 12;
             this.btnOK.Text = "OK";
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
             // btnCancel
@@ -179,7 +178,6 @@ namespace SFCGENEditor
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "データ定義";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.DATAInforForm_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -15,7 +15,6 @@ namespace SFCGENEditor
         private TableDefinition td;
         private ROMDataSet ds;
         private string OrgName;
-        private bool InputOK = true;
         private DataTable FieldTypes = new DataTable();
 
         public DATAInforForm()
@@ -158,7 +157,6 @@ namespace SFCGENEditor
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            InputOK = false;
             dgFields.EndEdit();
             string name = txtDataName.Text.Trim();
             int start, size, count;
@@ -228,16 +226,7 @@ namespace SFCGENEditor
             roe.type = type;
             roe.UpdateLength();
             td.StartAddr = start;
-            InputOK = true;
-        }
-
-        private void DATAInforForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (!InputOK && DialogResult == DialogResult.OK)
-            {
-                e.Cancel = true;
-            }
-            InputOK = true;
+            DialogResult = DialogResult.OK;
         }
     }
 }

@@ -77,7 +77,6 @@ namespace SFCGENEditor
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 5;
             this.btnOK.Text = "OK";
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
             // btnCancel
@@ -111,7 +110,6 @@ namespace SFCGENEditor
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "外部バイナリファイルのインポート";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ImportOuterBinFileForm_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -14,7 +14,6 @@ namespace SFCGENEditor
         public int StartPos = 0;
         /// <summary>ファイル内の終了位置 (この位置を含む)</summary>
         public int EndPos = 0;
-        private bool InputOK = true;
 
         public ImportOuterBinFileForm()
         {
@@ -33,7 +32,11 @@ namespace SFCGENEditor
         private void btnOK_Click(object sender, EventArgs e)
         {
             if (rdoAll.Checked)
+            {
+                DialogResult = DialogResult.OK;
                 return;
+            }
+            bool InputOK;
             try
             {
                 int s = UtilClass.ParseHex(txtStartPos.Text.Trim());
@@ -51,15 +54,8 @@ namespace SFCGENEditor
             }
             if (!InputOK)
                 ErrorMessageBox.Show("開始位置が終了位置より後ろになっているか、16進数ではありません。", "入力エラー");
-        }
-
-        private void ImportOuterBinFileForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (!InputOK)
-            {
-                e.Cancel = true;
-                InputOK = true;
-            }
+            else
+                DialogResult = DialogResult.OK;
         }
     }
 }

@@ -94,7 +94,6 @@ namespace SFCGENEditor
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 7;
             this.btnOK.Text = "OK";
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
             // btnCancel
@@ -130,7 +129,6 @@ namespace SFCGENEditor
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "ROM基本情報";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ROMInfoForm_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

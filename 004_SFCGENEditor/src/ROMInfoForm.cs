@@ -10,8 +10,6 @@ namespace SFCGENEditor
     /// </summary>
     public partial class ROMInfoForm : Form
     {
-        private bool InputOK = true;
-
         public ROMInfoForm()
         {
             InitializeComponent();
@@ -39,6 +37,7 @@ namespace SFCGENEditor
 
         private void btnOK_Click(object sender, EventArgs e)
         {
+            bool InputOK;
             try
             {
                 int sum = UtilClass.ParseHex(txtCheckSum.Text.Trim());
@@ -50,15 +49,8 @@ namespace SFCGENEditor
             }
             if (!InputOK)
                 ErrorMessageBox.Show("タイトルは21文字以内、チェックサムは16進4桁で入力してください。", "入力エラー");
-        }
-
-        private void ROMInfoForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (!InputOK)
-            {
-                e.Cancel = true;
-                InputOK = true;
-            }
+            else
+                DialogResult = DialogResult.OK;
         }
     }
 }

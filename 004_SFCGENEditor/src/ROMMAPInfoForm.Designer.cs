@@ -128,7 +128,6 @@ namespace SFCGENEditor
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 11;
             this.btnOK.Text = "OK";
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
             // btnCancel
@@ -168,7 +167,6 @@ namespace SFCGENEditor
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "RomMap情報";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ROMMAPInfoForm_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -14,7 +14,6 @@ namespace SFCGENEditor
         public string TargetRomName = string.Empty;
         /// <summary>新規 RomMap の作成なら true</summary>
         public bool NewRommap = true;
-        private bool InputOK = true;
 
         public ROMMAPInfoForm()
         {
@@ -36,17 +35,9 @@ namespace SFCGENEditor
             if (msg != string.Empty)
             {
                 ErrorMessageBox.Show(msg, "入力エラー");
-                InputOK = false;
+                return;
             }
-        }
-
-        private void ROMMAPInfoForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (!InputOK)
-            {
-                e.Cancel = true;
-                InputOK = true;
-            }
+            DialogResult = DialogResult.OK;
         }
     }
 }

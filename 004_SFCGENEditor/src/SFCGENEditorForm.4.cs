@@ -227,9 +227,15 @@ namespace SFCGENEditor
 				if(SFCGENEditorGlobal.ROMAR.Count > 0) {
 					FileInfo fi = new FileInfo(ofd.FileName);
 					string ADDR = PrevImport.ImportAddress;
-					if(UtilClass.ShowInputDialog("外部ファイルのインポート",
+					DialogResult AddrResult;
+					// 16進数として読めないアドレスは、入力したままもう一度聞く
+					while((AddrResult = UtilClass.ShowInputDialog("外部ファイルのインポート",
 								   "選択したファイル:" + fi.Name + "\r\nを指定アドレスに上書きします。アドレスを指定してください。(16進表記)",
-								   ref ADDR, ImeMode.Disable) == DialogResult.OK) {
+								   ref ADDR, ImeMode.Disable)) == DialogResult.OK
+						&& !UtilClass.TryParseInt(ADDR.StartsWith(UtilClass.HexPrefix) ? ADDR : UtilClass.HexPrefix + ADDR)) {
+						ErrorMessageBox.Show("アドレスは16進数で入力してください。", "入力エラー");
+					}
+					if(AddrResult == DialogResult.OK) {
 						int AddrInt = 0;
 						// The address is always read as hex, so a missing prefix is added before
 						// parsing.

@@ -58,7 +58,6 @@ namespace SFCGENEditor
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(178, 280);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(76, 24);
@@ -338,7 +337,6 @@ namespace SFCGENEditor
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "SRInfoForm";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SRInfoForm_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.dgArgs)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

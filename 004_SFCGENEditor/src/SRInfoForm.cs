@@ -24,11 +24,6 @@ namespace SFCGENEditor
         /// </summary>
         private bool AutoDisasmed;
 
-        /// <summary>
-        /// キャンセルされたか(キャンセル時true)
-        /// </summary>
-        private bool Canceled = false;
-
         // 旧mx連動機能使用.postmxフラグを表示する
         public static bool ShowPostMX = false;
 
@@ -209,10 +204,6 @@ namespace SFCGENEditor
             catch
             {
                 ErrorMessageBox.Show("開始アドレスの入力が不正です", "SR定義チェック");
-                // btnOK has DialogResult.OK, so the form closes after this handler returns.
-                // Canceled makes SRInfoForm_FormClosing block that close so the user can correct
-                // the input.
-                Canceled = true;
                 return;
             }
 
@@ -223,14 +214,12 @@ namespace SFCGENEditor
             catch
             {
                 ErrorMessageBox.Show("終了アドレスの入力が不正です", "SR定義チェック");
-                Canceled = true;
                 return;
             }
 
             if (startpos > endpos)
             {
                 ErrorMessageBox.Show("開始アドレスが終了アドレスより後ろになっています", "SR定義チェック");
-                Canceled = true;
                 return;
             }
 
@@ -240,7 +229,6 @@ namespace SFCGENEditor
             if (endpos > bank_end)
             {
                 ErrorMessageBox.Show("終了アドレスが現在のバンクの最終アドレスより後ろになっています", "SR定義チェック");
-                Canceled = true;
                 return;
             }
 
@@ -262,7 +250,6 @@ namespace SFCGENEditor
                 else
                 {
                     ErrorMessageBox.Show("指定した開始位置はすでに別のデータ/SRとして定義されています", "SR定義チェック");
-                    Canceled = true;
                     return;
                 }
             }
@@ -270,7 +257,6 @@ namespace SFCGENEditor
             if (!CheckArgInput())
             {
                 ErrorMessageBox.Show("引数の入力が正しくありません。レジスタ(A,X,Y)以外の引数は連続している必要があります", "SR定義チェック");
-                Canceled = true;
                 return;
             }
 
@@ -279,7 +265,6 @@ namespace SFCGENEditor
                 if (MessageBox.Show("このSRは自動逆アセンブルによって定義されています。SR情報を変更すると自動逆アセンブルの対象から外れます。続けますか?",
                                     "SR定義チェック", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.No)
                 {
-                    Canceled = true;
                     return;
                 }
                 AutoDisasmed = false;
@@ -342,6 +327,7 @@ namespace SFCGENEditor
             { // 有効な場合のみ 連続するSRでは無効化している
                 SRIndexInfo.CallType = (this.cmbReturnType.SelectedIndex == 0) ? (int)CallType.Long : (int)CallType.Short;
             }
+            DialogResult = DialogResult.OK;
         }
 
         /// <summary>
@@ -404,17 +390,6 @@ namespace SFCGENEditor
             }
 
             return true;
-        }
-
-        private void SRInfoForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (Canceled)
-            {
-                // The flag blocks only the close caused by the failed OK click. It is reset at
-                // once so Cancel or a later OK can still close the form.
-                e.Cancel = true;
-            }
-            Canceled = false;
         }
 
         private void dgArgs_DefaultValuesNeeded(object sender, DataGridViewRowEventArgs e)
