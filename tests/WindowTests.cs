@@ -415,6 +415,29 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Record_insert_and_remove_from_the_context_menu_while_a_value_cell_is_edited()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				foreach( var handler in new[] { "InsertRecord_Click", "RemoveRecord_Click" } )
+				{
+					f.DataV.CurrentCell = f.DataV.Rows[ 1 ].Cells[ "flag" ];
+					f.DataV.BeginEdit( true );
+					Input( "1", () => Answer( DialogResult.Yes ) );
+					Click( f, handler );
+					Application.DoEvents();
+					foreach( DataGridViewRow r in f.DataV.Rows )
+						Assert.NotNull( r.Cells[ "flag" ].FormattedValue );
+				}
+				Assert.Equal( 4, Count( f, "PtrTable" ) );
+				Assert.Equal( 4, f.DataV.Rows.Count );
+				Assert.Equal( new byte[] { 0x01, 0x30, 0x80, 0x02 }, Bytes( 0x104, 4 ) );
+			} );
+		}
+
+		[Fact]
 		public void Move_within_rom_moves_the_selected_index_entry_to_free_space()
 		{
 			string rom = Prepare();
@@ -491,6 +514,44 @@ namespace SFCGENEditor.Tests
 				Assert.Contains( "$000060 Sub3", ProgramNodes( f ) );
 				Select( f, "$000060 Sub3" );
 				Assert.Equal( 2, f.DataV.Rows.Count );
+			} );
+		}
+
+		[Fact]
+		public void Sr_commands_from_the_rom_index_define_change_and_delete_a_routine()
+		{
+			byte[] image = EditorFixture.Rom();
+			Put( image, 0x60, 0xEA, 0x60 );
+			string rom = Prepare( rom: image );
+			Run( f =>
+			{
+				Open( f, rom );
+				WhenShown<SRInfoForm>( d =>
+				{
+					( (TextBox)Get( d, "textSRName" ) ).Text = "Sub3";
+					( (TextBox)Get( d, "textStartAddr" ) ).Text = "$000060";
+					( (TextBox)Get( d, "textEndAddr" ) ).Text = "$000061";
+					Ok( d );
+				} );
+				Click( f, "DefinNewSRInROMIndex_Click" );
+				Assert.Contains( "$000060 Sub3", ProgramNodes( f ) );
+				Assert.Equal( "$000060 Sub3", f.DataV.CurrentRow.Cells[ ROMIndexDictionary.name ].Value );
+
+				WhenShown<SRInfoForm>( d =>
+				{
+					( (TextBox)Get( d, "textSRName" ) ).Text = "Helper";
+					Ok( d );
+				} );
+				Click( f, "ChangeSRInfoInROMIndex_Click" );
+				Assert.Contains( "$000060 Helper", ProgramNodes( f ) );
+
+				f.DataV.ClearSelection();
+				f.DataV.CurrentRow.Cells[ 1 ].Selected = true;
+				Answer( DialogResult.No );
+				Click( f, "RemoveSRInfoInROMIndex_Click" );
+				Assert.DoesNotContain( "$000060 Helper", ProgramNodes( f ) );
+				Select( f, "PtrTable" );
+				Assert.Equal( 4, f.DataV.Rows.Count );
 			} );
 		}
 
@@ -573,6 +634,25 @@ namespace SFCGENEditor.Tests
 				var pl = (ProgramList)( (BindingSource)Get( f, "Bs1" ) ).DataSource;
 				Assert.DoesNotContain( pl, p => p.Source.StartsWith( "LDA" ) );
 				Assert.Equal( 0x60, SFCGENEditorGlobal.ROMAR[ 0x12 ] );
+			} );
+		}
+
+		[Fact]
+		public void Typed_instruction_bytes_are_written_and_the_listing_disassembled_again()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "$000010 Sub1" );
+				Edit( f.DataV, 1, "Vals", "A9 1F" );
+				Application.DoEvents();
+				Assert.Equal( 0x1F, SFCGENEditorGlobal.ROMAR[ 0x13 ] );
+				Assert.False( f.DataV.IsCurrentCellInEditMode );
+				Assert.Equal( 3, f.DataV.Rows.Count );
+				Assert.Contains( "#$1F", (string)f.DataV.Rows[ 1 ].Cells[ "Source" ].Value );
+				Select( f, "PtrTable" );
+				Assert.Equal( 4, f.DataV.Rows.Count );
 			} );
 		}
 

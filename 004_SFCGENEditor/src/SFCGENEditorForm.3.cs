@@ -350,7 +350,7 @@ namespace SFCGENEditor
 			{
 				// The first visible row is saved because rebuilding the grid through MoveToNode
 				// resets the scroll position.
-				int firstrow = this.DataPartGridView.FirstDisplayedCell.RowIndex;
+				int firstrow = this.DataPartGridView.FirstDisplayedScrollingRowIndex;
 				this.MoveToNode(this.ROMTreeView.SelectedNode);
 				if (firstrow < this.DataPartGridView.RowCount)
 				{
@@ -424,7 +424,7 @@ namespace SFCGENEditor
 					ds.ChangePosition(bp.StartPos , bp.EndPos, dr, srdr);
 					if (this.ShowingROMIndex())
 					{
-						int firstrow = this.DataPartGridView.FirstDisplayedCell.RowIndex;
+						int firstrow = this.DataPartGridView.FirstDisplayedScrollingRowIndex;
 						this.MoveToNode(this.ROMTreeView.SelectedNode);
 						if (firstrow < this.DataPartGridView.RowCount)
 						{

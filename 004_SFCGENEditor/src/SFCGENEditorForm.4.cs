@@ -63,7 +63,7 @@ namespace SFCGENEditor
 						if(ShowingROMIndex()) {
 							// The scroll position is saved before reloading the node so the view
 							// can return to the same row afterwards.
-							int displayRow = DataPartGridView.FirstDisplayedCell.RowIndex;
+							int displayRow = DataPartGridView.FirstDisplayedScrollingRowIndex;
 							MoveToNode(ROMTreeView.SelectedNode);
 							// After the removal the list may be shorter, so the saved row is only
 							// restored if it still exists.
@@ -674,6 +674,10 @@ namespace SFCGENEditor
 		private void RemoveRecord_Click(object sender, EventArgs e) {
 			DataDT dt = GetDataTableFromDataSource(Bs1) as DataDT;
 			int idx = DataPartGridView.CurrentCell.RowIndex;
+			// 編集中のまま表を読み直すと Mono の表が壊れるので、入力を確定して編集を終える
+			// (コンテキストメニューからでは編集が終わらない。変更の無いセルは EndEdit では終わらない)
+			DataPartGridView.EndEdit();
+			DataPartGridView.CancelEdit();
 			BinaryPosition bp_foremost = ds.GetBP(this.ROMTreeView.SelectedNode.Name);
 			// The fallback below only handles fixed-length data; a null region is let through to
 			// the plugin call.
@@ -717,6 +721,10 @@ namespace SFCGENEditor
 		private void InsertRecord_Click(object sender, EventArgs e) {
 			DataDT dt = GetDataTableFromDataSource(Bs1) as DataDT;
 			int idx = DataPartGridView.CurrentCell.RowIndex;
+			// 編集中のまま表を読み直すと Mono の表が壊れるので、入力を確定して編集を終える
+			// (コンテキストメニューからでは編集が終わらない。変更の無いセルは EndEdit では終わらない)
+			DataPartGridView.EndEdit();
+			DataPartGridView.CancelEdit();
 			BinaryPosition bp_foremost = this.ds.GetBP(this.ROMTreeView.SelectedNode.Name);
 			if(bp_foremost != null && !(bp_foremost.Type is ROMIndexType_FLenData)) {
 				return;

@@ -382,10 +382,9 @@ namespace SFCGENEditor
             }
             else if (ShowingProgramList())
             {
-                ProgramList pl = (ProgramList)Bs1.DataSource;
-                UpdateSR(e.RowIndex, pl, true);
-                ds.CheckSRJUMPAddress(ref pl, ds.GetBP(pl.TableName));
-                CheckProgram(pl);
+                UpdateSR(e.RowIndex, (ProgramList)Bs1.DataSource, false);
+                // 編集の確定中に表を結び直すと Mono の表が空になるので、確定後に逆アセンブルし直して表示する
+                BeginInvoke((MethodInvoker)delegate { MoveToNode(ROMTreeView.SelectedNode); });
             }
         }
 
