@@ -37,6 +37,22 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Reopening_after_close_finds_the_auto_disassembled_routines_again()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				System.Func<int> routines = () => f.ROMTreeV.Nodes.Find( "Program", false )[ 0 ].Nodes.Cast<TreeNode>().Count( n => n.Name.Contains( "PtrTable_ptr" ) );
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				Assert.Equal( 3, routines() );
+				Click( f, "CloseROM_Click" );
+				Open( f, rom );
+				Assert.Equal( 3, routines() );
+			} );
+		}
+
+		[Fact]
 		public void Exit_saves_the_edited_image_first_and_closes_on_the_next_exit()
 		{
 			string rom = Prepare();
@@ -438,6 +454,23 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Empty_area_check_marks_space_holding_other_bytes_as_not_analysed()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				System.Func<int, string> type = start => (string)f.DataV.Rows.Cast<DataGridViewRow>()
+					.Single( r => System.Convert.ToInt32( r.Cells[ "startpos" ].Value ) == start ).Cells[ "typedesc" ].Value;
+				Assert.Equal( "空き", type( 0x22 ) );
+				SFCGENEditorGlobal.ROMAR[ 0x25 ] = 0x12;
+				Click( f, "CheckEmptyArea_Click" );
+				Assert.Equal( "未解析", type( 0x22 ) );
+				Assert.Equal( "空き", type( 0x15 ) );
+			} );
+		}
+
+		[Fact]
 		public void Move_within_rom_moves_the_selected_index_entry_to_free_space()
 		{
 			string rom = Prepare();
@@ -694,6 +727,41 @@ namespace SFCGENEditor.Tests
 				WaitUntil( () => !search.Searching );
 				Assert.Equal( "22 20 80 00", ( (ComboBox)Get( search, "cmbSearchString" ) ).Text );
 				Assert.Contains( results.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any( s => s.Text.Contains( "000008" ) ) );
+			} );
+		}
+
+		[Fact]
+		public void Callers_of_a_short_routine_and_of_a_long_one_on_an_odd_page_are_searched_under_their_cpu_address()
+		{
+			byte[] image = new byte[ 0x20000 ];
+			EditorFixture.Rom().CopyTo( image, 0 );
+			for( int i = 0x10000; i < image.Length; i++ ) image[ i ] = 0xFF;
+			// the routines that PtrTable points to at 0x30 and 0x50 call them
+			Put( image, 0x30, 0x22, 0x60, 0x80, 0x03, 0x60 );
+			Put( image, 0x50, 0x20, 0x10, 0x80, 0x60 );
+			Put( image, 0x18060, 0xEA, 0x6B );
+			string map = RomMap.Replace( "size=\"64KB\"", "size=\"128KB\"" )
+				.Replace( "</PROGRAM>", "<PNODE name=\"Far\" ct=\"3\" start=\"0x018060\" end=\"0x018061\"/></PROGRAM>" );
+			string rom = Prepare( map: map, rom: image );
+			Run( f =>
+			{
+				Open( f, rom );
+				Click( f, "SearchByPattern_Click" );
+				var search = (SearchByHexPatternForm)Get( f, "Sbhp" );
+				var results = (ListView)Get( search, "lvResult" );
+				System.Func<string, bool> found = a => results.Items.Cast<ListViewItem>().Any( i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any( s => s.Text.Contains( a ) ) );
+
+				Select( f, "$000010 Sub1" );
+				Click( f, "SearchCallSR_Click" );
+				WaitUntil( () => !search.Searching );
+				Assert.Equal( "20 10 80", ( (ComboBox)Get( search, "cmbSearchString" ) ).Text );
+				Assert.True( found( "000005" ) && found( "000050" ) );
+
+				Select( f, "$018060 Far" );
+				Click( f, "SearchCallSR_Click" );
+				WaitUntil( () => !search.Searching );
+				Assert.Equal( "22 60 80 03", ( (ComboBox)Get( search, "cmbSearchString" ) ).Text );
+				Assert.True( found( "000030" ) );
 			} );
 		}
 	}

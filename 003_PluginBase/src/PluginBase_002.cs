@@ -302,6 +302,7 @@ namespace PluginBase {
         public DefinedTypeDictionary()
         {
             ROMIndexType_Empty objEmpty = new ROMIndexType_Empty();
+            ROMIndexType_Undefined objUndefined = new ROMIndexType_Undefined();
             ROMIndexType_FLenData objFLenData = new ROMIndexType_FLenData();
             ROMIndexType_AddrList objTable = new ROMIndexType_AddrList();
             ROMIndexType_DataInPart objDataInPart = new ROMIndexType_DataInPart();
@@ -312,6 +313,7 @@ namespace PluginBase {
             // Keys come from each type's own TypeID, so two types sharing an id make Add throw
             // here. The static ids above are not checked against them.
             Add(objEmpty.TypeID, (ROMIndexType)objEmpty);
+            Add(objUndefined.TypeID, objUndefined);
             Add(objFLenData.TypeID, objFLenData);
             Add(objTable.TypeID, objTable);
             Add(objDataInPart.TypeID, objDataInPart);

@@ -746,10 +746,11 @@ namespace PluginBase
                         continue;
                     #endregion
 
-                    // An already-loaded table is reused as it stands; otherwise only the pointer
-                    // and label columns are read from the ROM, which is enough for disassembly.
+                    // An already-loaded table is reused as it stands (one emptied by
+                    // UnloadROMImage is not); otherwise only the pointer and label columns are
+                    // read from the ROM, which is enough for disassembly.
                     DataDT dt = null;
-                    if (Tables.Contains(tableDefinition.TableName))
+                    if (Tables.Contains(tableDefinition.TableName) && Tables[tableDefinition.TableName].Rows.Count > 0)
                     {
                         dt = Tables[tableDefinition.TableName] as DataDT;
                     }
@@ -1775,13 +1776,12 @@ namespace PluginBase
         }
         public ROMIndexType GetEmptyType(int startaddr, int endaddr)
         {
-            this.CheckRealEmpty(startaddr, endaddr);
-            return TypeTable[DefinedTypeDictionary.Empty];
+            return TypeTable[this.CheckRealEmpty(startaddr, endaddr) ? DefinedTypeDictionary.Empty : DefinedTypeDictionary.Undefined];
         }
         /// <summary>
         /// A region counts as truly empty only when every byte is the same and that byte is 0x00 or
-        /// 0xFF; a single-byte region of either value counts. GetEmptyType calls this but always
-        /// returns the Empty type whatever the result.
+        /// 0xFF; a single-byte region of either value counts. GetEmptyType gives such a region the
+        /// Empty type and any other the Undefined type.
         /// </summary>
         public bool CheckRealEmpty(int startaddr, int endaddr)
         {

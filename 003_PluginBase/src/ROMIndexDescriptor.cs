@@ -45,6 +45,23 @@ namespace PluginBase
 			_ChangablePosition = false;
 		}
 	}
+	/// <summary>
+	/// Space that holds other bytes than one repeated 0x00 or 0xFF; otherwise like free space.
+	/// </summary>
+	public sealed class ROMIndexType_Undefined : ROMIndexType_Uncategorized
+	{
+		public ROMIndexType_Undefined()
+		{
+			_TypeID = DefinedTypeDictionary.Undefined;
+			_TypeDesc = "未解析";
+			_ShowInROMMAP = true;
+			_LimitDataCountToOne = true;
+			_ChangableRecordSize = false;
+			_EnableCopyRow = false;
+			_ChangableDataDefinition = false;
+			_ChangablePosition = false;
+		}
+	}
 	
 	//------------------------------------------------------------------------
 	//  Data

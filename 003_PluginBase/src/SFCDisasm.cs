@@ -202,7 +202,7 @@ namespace PluginBase {
 			}
 			// LoROM: each 0x8000 of the file fills the upper half of one bank. For example,
 			// 0x012345 becomes bank 02 at 0xA345, which is 0x02A345.
-			return ((addr & 0x7F0000) << 1) + (addr & 0x7FFF) + 0x8000;
+			return ((addr << 1) & 0x7F0000) + (addr & 0x7FFF) + 0x8000;
 		}
 
 		/// <summary>
@@ -214,7 +214,7 @@ namespace PluginBase {
 			if (ROMBasicInfo.IsHiROM) {
 				return SFCDisasm.ConvertROMtoRAMAddress(l2baddr + bank) & 0xFFFF;
 			}
-			return SFCDisasm.ConvertROMtoRAMAddress(l2baddr + bank) & 0x7FFF;
+			return SFCDisasm.ConvertROMtoRAMAddress(l2baddr + bank) & 0xFFFF;
 		}
 
 		/// <summary>

@@ -741,7 +741,7 @@ namespace SFCGENEditor {
             if (sr.CallType == 2) {
                 bs = SFCDisasm.GetCurrentBank(startaddr);
                 be = SFCDisasm.GetCurrentBankEnd(startaddr);
-                string tmspattern = SFCDisasm.ConvertROMtoRAMAddressL2B(startaddr, bs).ToString("X4");
+                string tmspattern = SFCDisasm.ConvertROMtoRAMAddressL2B(startaddr - bs, bs).ToString("X4");
                 // The operand is written low byte first. For example, if tmspattern is "8123", the
                 // pattern is "20 23 81".
                 pattern = "20 " + tmspattern.Substring(2, 2) + " " + tmspattern.Substring(0, 2);
