@@ -53,6 +53,28 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Additional_info_pane_and_status_follow_the_node_shown()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				var pane = (RichTextBox)Get( f, "ROMBinaryImage" );
+				var range = (ToolStripItem)Get( f, "dataRange" );
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				f.DataV.CurrentCell = f.DataV.Rows[ 2 ].Cells[ "flag" ];
+				Select( f, "$000010 Sub1" );
+				Assert.Equal( "", pane.Text );
+				Assert.Equal( "$000010-$000014", range.Text );
+				Select( f, "PtrTable" );
+				Assert.Equal( "02 40 80 03", pane.Text );
+				Assert.Equal( "No.2", ( (ToolStripItem)Get( f, "Current" ) ).Text );
+				Click( f, "CloseROM_Click" );
+				Assert.Equal( "", range.Text );
+			} );
+		}
+
+		[Fact]
 		public void Exit_saves_the_edited_image_first_and_closes_on_the_next_exit()
 		{
 			string rom = Prepare();

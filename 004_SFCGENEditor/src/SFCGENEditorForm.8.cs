@@ -90,6 +90,9 @@ namespace SFCGENEditor
                             PrepareDataDataGrid(tn);
                             SetRangeInfo(tn.Name);
                         }
+                        // 追加情報欄と現在位置は前のノードのものを消し、下でこのノードの現在行を表示する
+                        ROMBinaryImage.Text = string.Empty;
+                        Current.Text = string.Empty;
                     }
                     // 前回表示していた位置に戻す
                     if (FocusedLineNo.ContainsKey(tn.Name) && DataPartGridView.Rows.Count > 0)
@@ -104,6 +107,7 @@ namespace SFCGENEditor
                         }
                         catch { }
                     }
+                    dataGridView1_SelectionChanged(DataPartGridView, EventArgs.Empty);
                 }
                 Plugin.MovedToNode(tn);
             }
@@ -222,7 +226,8 @@ namespace SFCGENEditor
         /// </summary>
         private void SetRangeInfo(string name)
         {
-            BinaryPosition bp = ds.GetBP(name);
+            // 空き領域は名前が空なので、空の名前では探さない
+            BinaryPosition bp = name == string.Empty ? null : ds.GetBP(name);
             if (bp == null)
             {
                 dataRange.Text = string.Empty;
