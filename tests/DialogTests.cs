@@ -15,7 +15,7 @@ namespace SFCGENEditor.Tests
 	public class DialogTests
 	{
 		[Fact]
-		public void Rom_info_dialog_shows_header_and_ok_writes_the_new_title()
+		public void Rom_info_dialog_shows_header_and_ok_writes_a_shorter_title_over_the_whole_field()
 		{
 			string rom = Prepare();
 			Run( f =>
@@ -26,12 +26,12 @@ namespace SFCGENEditor.Tests
 				{
 					var title = (TextBox)Get( d, "txtGameTitle" );
 					shown = title.Text;
-					title.Text = "NEW TITLE";
+					title.Text = "NEW";
 					Ok( d );
 				} );
 				Click( f, "EditROMInfo_Click" );
 				Assert.Equal( "TEST ROM", shown );
-				Assert.Equal( "NEW TITLE", ROMBasicInfo.GameTitle.Trim() );
+				Assert.Equal( "NEW".PadRight( 21 ), System.Text.Encoding.ASCII.GetString( SFCGENEditorGlobal.ROMAR.GetRange( 0x7FC0, 21 ).ToArray() ) );
 			} );
 		}
 
@@ -56,7 +56,7 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
-		public void Rom_map_info_dialog_changes_hex_prefix_and_base_bank()
+		public void Rom_map_info_dialog_changes_hex_prefix_and_base_bank_and_the_map_keeps_routine_names()
 		{
 			Prepare();
 			Run( f =>
@@ -73,6 +73,11 @@ namespace SFCGENEditor.Tests
 				Assert.Equal( "TESTROM", name );
 				Assert.Equal( "0x", UtilClass.HexPrefix );
 				Assert.Equal( "C0", RomMapXMLInfo.ROMBaseBank );
+				// read again, routine nodes are named "0x000010 Sub1"; the map keeps the bare names
+				Click( f, "SaveROMMAP_Click" );
+				Click( f, "ReloadROMMAP_Click" );
+				Click( f, "SaveROMMAP_Click" );
+				Assert.Contains( "name=\"Sub1\"", File.ReadAllText( Path.Combine( "Settings", "RomMap.xml" ) ) );
 				UtilClass.HexPrefix = "$";
 			} );
 		}

@@ -145,9 +145,9 @@ namespace PluginBase {
 			}
 
 			set {
-				// Only the encoded bytes are written over the title; the remaining title bytes are
-				// not cleared.
-				byte[] title = System.Text.Encoding.ASCII.GetBytes(value);
+				// The title is padded with spaces to the 21-byte field, so no byte of a longer old
+				// title is left behind.
+				byte[] title = System.Text.Encoding.ASCII.GetBytes(value.PadRight(21));
 				if (IsHiROM) {
 					ar.ReplaceBytes(HiRomRomInfoPos, title);
 					if (IsExHiROM) {

@@ -169,10 +169,11 @@ namespace PluginBase
 			//	00b123 Sound_clear_P1
 			
 			str = str.Trim();
-			// Expects a 6-digit address, a space and then the name; a string of exactly 7
-			// characters gives "".
-			if( str.Length > 6 )
-				return str.Substring( 7 ).Trim();
+			// The name follows the address (with its prefix, of any length) and a space; an
+			// address alone gives "".
+			int space = str.IndexOf( ' ' );
+			if( space >= 0 )
+				return str.Substring( space + 1 ).Trim();
 			else
 				return "";
 		}
