@@ -634,6 +634,9 @@ namespace PluginBase
             ROMIndexElem re = ROMIndexTable.GetIndexByName(category);
             if (re == null)
                 return null;
+            // 空き領域は名前が空なので、名前でも番地と同じく空き領域は返さない
+            if (re.IsEmpty())
+                return null;
             return BinaryPosition.CreateBP(re, SRIndexTable.GetBody(re.startpos));
         }
 

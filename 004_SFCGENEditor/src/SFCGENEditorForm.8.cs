@@ -226,8 +226,7 @@ namespace SFCGENEditor
         /// </summary>
         private void SetRangeInfo(string name)
         {
-            // 空き領域は名前が空なので、空の名前では探さない
-            BinaryPosition bp = name == string.Empty ? null : ds.GetBP(name);
+            BinaryPosition bp = ds.GetBP(name);
             if (bp == null)
             {
                 dataRange.Text = string.Empty;
