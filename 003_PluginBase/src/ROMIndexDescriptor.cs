@@ -24,19 +24,14 @@ namespace PluginBase
 		public bool ChangableDataDefinition{ get{ return _ChangableDataDefinition; } }
 		public bool ChangablePosition{ get{ return _ChangablePosition; } }
 	}
-	public abstract class ROMIndexType_Uncategorized : ROMIndexType
-	{
-	}
 	/// <summary>
 	/// Free space is shown in the map but fixed to one record that cannot be moved, resized, copied
 	/// or redefined.
 	/// </summary>
-	public sealed class ROMIndexType_Empty : ROMIndexType_Uncategorized
+	public abstract class ROMIndexType_Uncategorized : ROMIndexType
 	{
-		public ROMIndexType_Empty()
+		protected ROMIndexType_Uncategorized()
 		{
-			_TypeID = DefinedTypeDictionary.Empty;
-			_TypeDesc = "空き";
 			_ShowInROMMAP = true;
 			_LimitDataCountToOne = true;
 			_ChangableRecordSize = false;
@@ -45,8 +40,16 @@ namespace PluginBase
 			_ChangablePosition = false;
 		}
 	}
+	public sealed class ROMIndexType_Empty : ROMIndexType_Uncategorized
+	{
+		public ROMIndexType_Empty()
+		{
+			_TypeID = DefinedTypeDictionary.Empty;
+			_TypeDesc = "空き";
+		}
+	}
 	/// <summary>
-	/// Space that holds other bytes than one repeated 0x00 or 0xFF; otherwise like free space.
+	/// Space that holds other bytes than one repeated 0x00 or 0xFF.
 	/// </summary>
 	public sealed class ROMIndexType_Undefined : ROMIndexType_Uncategorized
 	{
@@ -54,12 +57,6 @@ namespace PluginBase
 		{
 			_TypeID = DefinedTypeDictionary.Undefined;
 			_TypeDesc = "未解析";
-			_ShowInROMMAP = true;
-			_LimitDataCountToOne = true;
-			_ChangableRecordSize = false;
-			_EnableCopyRow = false;
-			_ChangableDataDefinition = false;
-			_ChangablePosition = false;
 		}
 	}
 	
