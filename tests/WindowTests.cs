@@ -37,7 +37,7 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
-		public void Reopening_after_close_finds_the_auto_disassembled_routines_again()
+		public void Reopening_after_close_shows_every_column_finds_the_auto_disassembled_routines_again_and_closes_after_an_edit()
 		{
 			string rom = Prepare();
 			Run( f =>
@@ -49,6 +49,35 @@ namespace SFCGENEditor.Tests
 				Click( f, "CloseROM_Click" );
 				Open( f, rom );
 				Assert.Equal( 3, routines() );
+				Select( f, "PtrTable" );
+				Assert.Equal( new[] { "1", "2", "3", "4" }, f.DataV.Rows.Cast<DataGridViewRow>().Select( r => r.Cells[ "flag" ].Value.ToString() ).ToArray() );
+				Edit( f.DataV, 0, "flag", "9" );
+				Answer( DialogResult.No );
+				Click( f, "CloseROM_Click" );
+				Assert.Empty( SFCGENEditorGlobal.ROMAR );
+			} );
+		}
+
+		[Fact]
+		public void A_table_scrolled_to_the_right_gives_way_to_a_folder_and_to_close_rom()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				f.Width = 400;
+				Open( f, rom );
+				foreach( string folder in new[] { "Tables", null } )
+				{
+					Select( f, "PtrTable" );
+					f.DataV.CurrentCell = f.DataV.Rows[ 0 ].Cells[ "flag" ];
+					Assert.True( f.DataV.HorizontalScrollingOffset > 0 );
+					if( folder != null )
+						Select( f, folder );
+					else
+						Click( f, "CloseROM_Click" );
+					f.DataV.Refresh();
+					Assert.Equal( 0, f.DataV.ColumnCount );
+				}
 			} );
 		}
 
@@ -493,6 +522,32 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Rom_index_menu_checks_a_free_row_and_names_the_first_other_byte_of_a_not_analysed_one()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				SFCGENEditorGlobal.ROMAR[ 0x25 ] = 0x12;
+				Click( f, "CheckEmptyArea_Click" );
+				var menu = (ContextMenuStrip)Get( f, "RomIndexMenuStrip" );
+				foreach( var row in new[] { new { start = 0x15, message = "000015 ～ 00001Fすべて FF です" }, new { start = 0x22, message = "アドレス:000025 が 12です" } } )
+				{
+					f.DataV.CurrentCell = f.DataV.Rows.Cast<DataGridViewRow>().Single( r => System.Convert.ToInt32( r.Cells[ "startpos" ].Value ) == row.start ).Cells[ 1 ];
+					menu.Show( f.DataV, 10, 10 );
+					Application.DoEvents();
+					ToolStripItem check = menu.Items[ menu.Items.Count - 1 ];
+					Assert.True( check.Visible && check.Enabled && check.Bounds.Bottom <= menu.ClientSize.Height );
+					string seen = null;
+					Answer( DialogResult.OK, t => seen = t );
+					check.PerformClick();
+					menu.Close();
+					Assert.Equal( row.message, seen );
+				}
+			} );
+		}
+
+		[Fact]
 		public void Move_within_rom_moves_the_selected_index_entry_to_free_space()
 		{
 			string rom = Prepare();
@@ -608,6 +663,23 @@ namespace SFCGENEditor.Tests
 				Select( f, "PtrTable" );
 				Assert.Equal( 4, f.DataV.Rows.Count );
 			} );
+		}
+
+		[Fact]
+		public void Moving_a_routine_frees_its_bytes_and_renames_and_reorders_its_node_under_a_two_character_prefix()
+		{
+			string rom = Prepare( map: RomMap.Replace( "hexprefix=\"$\"", "hexprefix=\"0x\"" ) );
+			Run( f =>
+			{
+				Open( f, rom );
+				f.DataV.CurrentCell = f.DataV.Rows.Cast<DataGridViewRow>().Single( r => (string)r.Cells[ ROMIndexDictionary.name ].Value == "0x000020 Sub2" ).Cells[ 1 ];
+				Input( "80" );
+				Click( f, "ChangePosInROMIndex_Click" );
+				Assert.Equal( new byte[] { 0x18, 0x6B, 0xFF, 0xFF }, new[] { 0x80, 0x81, 0x20, 0x21 }.Select( a => SFCGENEditorGlobal.ROMAR[ a ] ).ToArray() );
+				Assert.Equal( "0x000080 Sub2", ProgramNodes( f ).Last() );
+				Click( f, "SaveROMMAP_Click" );
+			} );
+			Assert.Matches( "name=\"Sub2\"[^>]* start=\"0x000080\"", System.IO.File.ReadAllText( System.IO.Path.Combine( "Settings", "RomMap.xml" ) ) );
 		}
 
 		[Fact]

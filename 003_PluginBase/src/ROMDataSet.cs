@@ -751,8 +751,11 @@ namespace PluginBase
 
                     // An already-loaded table is reused as it stands (one emptied by
                     // UnloadROMImage is not); otherwise only the pointer and label columns are
-                    // read from the ROM, which is enough for disassembly.
+                    // read from the ROM, which is enough for disassembly. An emptied table is still
+                    // in Tables and PrepareTableSchema hands it back, so it is emptied again
+                    // afterwards and showing it reads every column, as on the first open.
                     DataDT dt = null;
+                    bool emptied = false;
                     if (Tables.Contains(tableDefinition.TableName) && Tables[tableDefinition.TableName].Rows.Count > 0)
                     {
                         dt = Tables[tableDefinition.TableName] as DataDT;
@@ -760,9 +763,12 @@ namespace PluginBase
                     else
                     {
                         dt = PrepareTableSchema(tableDefinition.TableName, tableDefinition);
+                        emptied = Tables.Contains(dt.TableName) && Tables[dt.TableName] == dt;
                         this.LoadDataSomeColumns(ref dt, tableDefinition, alFDest);
                     }
                     ParseSRAutoDisasmFullTable(dt, tableDefinition, ref NodeCount);
+                    if (emptied)
+                        dt.Rows.Clear();
                 }
                 catch
                 {

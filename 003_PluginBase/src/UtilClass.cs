@@ -187,8 +187,8 @@ namespace PluginBase
 		public static string ReplaceSRDescription( int newaddr, string orgname )
 		{
 			//	00b123 Sound_clear_P1
-			if( orgname.Trim().Length > 7 )
-				return HexPrefix + newaddr.ToString( "X6" ) + " " + orgname.Substring( 8 );
+			if( GetSRName( orgname ).Length > 0 )
+				return MakeSRDescription( newaddr, GetSRName( orgname ) );
 			else
 				return HexPrefix + newaddr.ToString( "X6" );
 		}

@@ -465,7 +465,7 @@ namespace SFCGENEditor
                                 if (UpdatedNode.Length == 1)
                                 {
                                     //撤去
-                                    ROMTreeView.Nodes.Remove(UpdatedNode[0]);
+                                    UpdatedNode[0].Remove();
                                     UpdatedNode[0].Name = UtilClass.ReplaceSRDescription(inputaddrint, UpdatedNode[0].Name);
                                     UpdatedNode[0].Text = UtilClass.ReplaceSRDescription(inputaddrint, UpdatedNode[0].Text);
                                     if (RomMapXMLInfo.ProgramPartSort)

@@ -123,6 +123,10 @@ namespace SFCGENEditor
         /// </summary>
         private void BindGrid(object source)
         {
+            // Mono の DataGridView は横スクロールした先頭列を列が減っても持ち続け、描画で例外を出す。
+            // 現在のセルを行の最初の表示列へ移すと左端へスクロールし直すので、外す前にそうする
+            if (DataPartGridView.CurrentRow != null)
+                DataPartGridView.CurrentCell = DataPartGridView.CurrentRow.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
             DataPartGridView.DataSource = null;
             Bs1.DataSource = source;
             DataPartGridView.DataSource = Bs1;
@@ -458,6 +462,8 @@ namespace SFCGENEditor
         {
             if (sender != null && IsSaveDirtyROMImage())
                 SaveROM_Click(sender, e);
+            // 表を空にすると現在のセルも消えるので、その前に外す (BindGrid が左端へ戻せるように)
+            BindGrid(null);
             ds.UnloadROMImage();
             SFCGENEditorGlobal.ROMAR.Clear();
             ROMTreeView.BeginUpdate();
@@ -474,7 +480,6 @@ namespace SFCGENEditor
             if (!ROMTreeView.Nodes.Contains(DummyDataNodeTop))
                 ROMTreeView.Nodes.Insert(0, DummyDataNodeTop);
             ROMTreeView.EndUpdate();
-            BindGrid(null);
             pictureBox1.Image = null;
             ROMBinaryImage.Text = string.Empty;
             SetRangeInfo(string.Empty);
