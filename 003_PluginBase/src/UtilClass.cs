@@ -187,8 +187,9 @@ namespace PluginBase
 		public static string ReplaceSRDescription( int newaddr, string orgname )
 		{
 			//	00b123 Sound_clear_P1
-			if( GetSRName( orgname ).Length > 0 )
-				return MakeSRDescription( newaddr, GetSRName( orgname ) );
+			string name = GetSRName( orgname );
+			if( name.Length > 0 )
+				return MakeSRDescription( newaddr, name );
 			else
 				return HexPrefix + newaddr.ToString( "X6" );
 		}
