@@ -671,13 +671,19 @@ namespace SFCGENEditor
 			}
 		}
 
+		/// <summary>
+		/// 編集中のまま表を読み直すと Mono の表が壊れるので、入力を確定して編集を終える
+		/// (コンテキストメニューからでは編集が終わらない。変更の無いセルは EndEdit では終わらない)
+		/// </summary>
+		private void EndCellEdit() {
+			DataPartGridView.EndEdit();
+			DataPartGridView.CancelEdit();
+		}
+
 		private void RemoveRecord_Click(object sender, EventArgs e) {
 			DataDT dt = GetDataTableFromDataSource(Bs1) as DataDT;
 			int idx = DataPartGridView.CurrentCell.RowIndex;
-			// 編集中のまま表を読み直すと Mono の表が壊れるので、入力を確定して編集を終える
-			// (コンテキストメニューからでは編集が終わらない。変更の無いセルは EndEdit では終わらない)
-			DataPartGridView.EndEdit();
-			DataPartGridView.CancelEdit();
+			EndCellEdit();
 			BinaryPosition bp_foremost = ds.GetBP(this.ROMTreeView.SelectedNode.Name);
 			// The fallback below only handles fixed-length data; a null region is let through to
 			// the plugin call.
@@ -721,10 +727,7 @@ namespace SFCGENEditor
 		private void InsertRecord_Click(object sender, EventArgs e) {
 			DataDT dt = GetDataTableFromDataSource(Bs1) as DataDT;
 			int idx = DataPartGridView.CurrentCell.RowIndex;
-			// 編集中のまま表を読み直すと Mono の表が壊れるので、入力を確定して編集を終える
-			// (コンテキストメニューからでは編集が終わらない。変更の無いセルは EndEdit では終わらない)
-			DataPartGridView.EndEdit();
-			DataPartGridView.CancelEdit();
+			EndCellEdit();
 			BinaryPosition bp_foremost = this.ds.GetBP(this.ROMTreeView.SelectedNode.Name);
 			if(bp_foremost != null && !(bp_foremost.Type is ROMIndexType_FLenData)) {
 				return;
