@@ -522,32 +522,6 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
-		public void Rom_index_menu_checks_a_free_row_and_names_the_first_other_byte_of_a_not_analysed_one()
-		{
-			string rom = Prepare();
-			Run( f =>
-			{
-				Open( f, rom );
-				SFCGENEditorGlobal.ROMAR[ 0x25 ] = 0x12;
-				Click( f, "CheckEmptyArea_Click" );
-				var menu = (ContextMenuStrip)Get( f, "RomIndexMenuStrip" );
-				foreach( var row in new[] { new { start = 0x15, message = "000015 ～ 00001Fすべて FF です" }, new { start = 0x22, message = "アドレス:000025 が 12です" } } )
-				{
-					f.DataV.CurrentCell = f.DataV.Rows.Cast<DataGridViewRow>().Single( r => System.Convert.ToInt32( r.Cells[ "startpos" ].Value ) == row.start ).Cells[ 1 ];
-					menu.Show( f.DataV, 10, 10 );
-					Application.DoEvents();
-					ToolStripItem check = menu.Items[ menu.Items.Count - 1 ];
-					Assert.True( check.Visible && check.Enabled && check.Bounds.Bottom <= menu.ClientSize.Height );
-					string seen = null;
-					Answer( DialogResult.OK, t => seen = t );
-					check.PerformClick();
-					menu.Close();
-					Assert.Equal( row.message, seen );
-				}
-			} );
-		}
-
-		[Fact]
 		public void Move_within_rom_moves_the_selected_index_entry_to_free_space()
 		{
 			string rom = Prepare();

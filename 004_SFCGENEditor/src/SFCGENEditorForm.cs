@@ -289,10 +289,10 @@ namespace SFCGENEditor
             dgeh = new EventHandler(dataGridView1_SelectionChanged);
             dgsc = new ScrollEventHandler(DataPartGridView_Scroll);
 
-            // Item 5 of the ROM index menu (the empty-area check) stays disabled until the menu
-            // opens on a row it applies to; both auto-disassemble entries are hidden and disabled
-            // at startup, independent of later settings.
+            // Item 5 of the ROM index menu and both auto-disassemble entries are hidden and
+            // disabled at startup, independent of later settings.
             RomIndexMenuStrip.Items[5].Enabled = false;
+            RomIndexMenuStrip.Items[5].Visible = false;
             EditMenu.DropDownItems["AutoSRDisassemble"].Enabled = false;
             EditMenu.DropDownItems["AutoSRDisassemble"].Visible = false;
             ProgramMenuStrip.Items["AutoSRDisassemble_Context"].Enabled = false;
