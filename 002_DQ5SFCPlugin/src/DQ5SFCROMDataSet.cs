@@ -114,10 +114,8 @@ namespace DQ5SFCPlugin
                 }
 
                 sw.Stop();
-                // These stage times are read from the outer stopwatch, so they are cumulative from
-                // the start of string parsing, not per stage; for example 40, 90 and 150 ms mean
-                // the battle and story stages took 50 and 60 ms.
-                time11 = w.ElapsedMilliseconds;
+                // Each stage time is read from the stage stopwatch, so it is that stage's own time.
+                time11 = sw.ElapsedMilliseconds;
                 sw.Reset();
 
                 sw.Start();
@@ -129,7 +127,7 @@ namespace DQ5SFCPlugin
                 {
                 }
                 sw.Stop();
-                time12 = w.ElapsedMilliseconds;
+                time12 = sw.ElapsedMilliseconds;
                 sw.Reset();
 
                 sw.Start();
@@ -141,7 +139,7 @@ namespace DQ5SFCPlugin
                 {
                 }
                 sw.Stop();
-                time13 = w.ElapsedMilliseconds;
+                time13 = sw.ElapsedMilliseconds;
             }
             catch (Exception ex)
             {
