@@ -321,5 +321,36 @@ namespace SFCGENEditor.Tests
 				Assert.Equal( "Gamma", f.DataV.Rows[ 1 ].Cells[ "label" ].Value );
 			} );
 		}
+
+		[Fact]
+		public void Additional_info_of_an_sa2_field_sets_another_bank_and_the_tables_own_bank_clears_it()
+		{
+			string rom = Prepare();
+			Run( f =>
+			{
+				Open( f, rom );
+				Select( f, "PtrTable" );
+				foreach( string bank in new[] { "1", "0" } )
+				{
+					WhenShown<DATAInforForm>( d =>
+					{
+						WhenShown<SRAddressDefinitionForm>( s =>
+						{
+							var txt = (TextBox)Get( s, "txtBank" );
+							// an unparsable bank keeps the dialog open
+							txt.Text = "zz";
+							Ok( s );
+							Assert.True( s.Visible );
+							txt.Text = bank;
+							Ok( s );
+						} );
+						Call( Get( d, "dgFields" ), "OnCellContentClick", new DataGridViewCellEventArgs( 5, 3 ) );
+						Ok( d );
+					} );
+					Click( f, "ChangeTableDefinition_Click" );
+					Assert.Equal( bank == "1" ? 1 : -1, ( (SRAddrInfo)( (ROMDataSet)Get( f, "ds" ) ).GetTableDefinition( "PtrTable" )[ 3 ].Scm.addinfo ).bank );
+				}
+			} );
+		}
 	}
 }

@@ -65,6 +65,7 @@ namespace SFCGENEditor.Tests
 			byte[] image = Rom();
 			// ORA [dp] / EOR [dp], AND [dp],Y / EOR [dp],Y, ORA (dp),Y / EOR (dp),Y, ADC (dp,X) / EOR (dp,X), CMP (dp) / EOR (dp)
 			Put( image, 0x200, 0x07, 0x12, 0x47, 0x12, 0x37, 0x12, 0x57, 0x12, 0x11, 0x12, 0x51, 0x12, 0x61, 0x12, 0x41, 0x12, 0xD2, 0x12, 0x52, 0x12, 0xD1, 0x12, 0x51, 0x12, 0x27, 0x12, 0x47, 0x12, 0x67, 0x12, 0x47, 0x12 );
+			Put( image, 0x220, 0xAF, 0x10, 0x00, 0x01 );
 			string rom = Prepare( rom: image );
 			Run( f =>
 			{
@@ -80,6 +81,10 @@ namespace SFCGENEditor.Tests
 					string argB = b.Comment.Substring( b.Comment.IndexOfAny( new[] { '$', '(', '[' } ) );
 					Assert.Contains( argB, argA );
 				}
+				// LDA $010010 (RAM mirror): a long operand outside the ROM range is shown as the address itself
+				var ram = new ProgramElem(); int p3 = 0x220;
+				SFCDisasm.Parse( ref p3, ref ram );
+				Assert.EndsWith( "$010010", ram.Comment.Trim() );
 			} );
 		}
 
@@ -171,6 +176,8 @@ namespace SFCGENEditor.Tests
 				var r = new DataDefinitionTemplateXMLReader { ds = ds, XMLDataNodeTop = new ROMTreeDataNode() };
 				r.SetScmandViewDT( back );
 				r.ReadXMLFile( path );
+				// the template file is free again once it has been read
+				w.WriteXMLFile( path );
 				Assert.Equal( td.Select( d => d.Scm.name + d.Scm.type.TypeName + d.Scm.bytepos + d.Scm.bitsize ), back.Select( d => d.Scm.name + d.Scm.type.TypeName + d.Scm.bytepos + d.Scm.bitsize ) );
 			} );
 		}

@@ -414,6 +414,23 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Signed_fields_read_their_sign_and_write_a_value_of_any_bit_size()
+		{
+			byte[] image = EditorFixture.Rom();
+			image[ 0x10F ] = 0xFC;
+			string rom = Prepare( rom: image, map: RomMap.Replace( "<VIEW fmt=\"X2\"/></ELEM>", "<VIEW fmt=\"X2\"/></ELEM><ELEM name=\"s\" type=\"sint\" bytepos=\"3\" bitpos=\"0\" bitsize=\"8\"/><ELEM name=\"n\" type=\"sint\" bytepos=\"3\" bitpos=\"4\" bitsize=\"4\"/>" ) );
+			Run( f =>
+			{
+				OpenTable( f, rom );
+				Assert.Equal( (short)-4, f.DataV.Rows[ 3 ].Cells[ "s" ].Value );
+				Edit( f.DataV, 1, "n", "3" );
+				Assert.Equal( 0x32, SFCGENEditorGlobal.ROMAR[ 0x107 ] );
+				Edit( f.DataV, 2, "n", "-2" );
+				Assert.Equal( 0xE3, SFCGENEditorGlobal.ROMAR[ 0x10B ] );
+			} );
+		}
+
+		[Fact]
 		public void Paste_from_clipboard_fills_cells_from_the_current_one_down()
 		{
 			string rom = Prepare();
@@ -672,6 +689,15 @@ namespace SFCGENEditor.Tests
 				Click( f, "ChangeSRInfo_Click" );
 				Assert.Contains( "$000010 Helper", ProgramNodes( f ) );
 				Assert.DoesNotContain( "$000010 Sub1", ProgramNodes( f ) );
+				// a new start on the old end moves the index entry to that start
+				WhenShown<SRInfoForm>( d =>
+				{
+					( (TextBox)Get( d, "textStartAddr" ) ).Text = "$000014";
+					( (TextBox)Get( d, "textEndAddr" ) ).Text = "$000018";
+					Ok( d );
+				} );
+				Click( f, "ChangeSRInfo_Click" );
+				Assert.Equal( "$000014 Helper", ( (ROMDataSet)Get( f, "ds" ) ).ROMIndexTable[ 0x14 ].name );
 			} );
 		}
 

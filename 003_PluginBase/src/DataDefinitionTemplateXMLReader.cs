@@ -43,7 +43,7 @@ namespace PluginBase
                 rs.IgnoreWhitespace = true;
                 rs.ProhibitDtd = false;
                 rs.XmlResolver = null;
-                XmlReader xr = XmlReader.Create(RomMapFilePath , rs);
+                XmlReader xr = XmlReader.Create(new MemoryStream(File.ReadAllBytes(RomMapFilePath)), rs);
 
                 while (xr.Read())
                 {

@@ -257,13 +257,20 @@ namespace PluginBase
 				case PluginBase.ArgType.IndAddr_Y:
 					ArgString += UtilClass.HexPrefix + "(" + UtilClass.HexPrefix + ar.Get2Byte(pos + 1).ToString("X4") + ")+Y";
 					break;
-				// Long operands here are always converted to ROM offsets, with no range check,
-				// unlike the Long case in GetTargetString.
+				// Long operands in the ROM range are shown as ROM offsets, as in GetTargetString.
 				case ArgType.Long:
-					ArgString += UtilClass.HexPrefix + SFCDisasm.ConvertRAMtoROMAddress(ar.Get3Byte(pos + 1)).ToString("X6");
+					if (SFCDisasm.CheckROMRangeOnRAM(ar.Get3Byte(pos + 1))) {
+						ArgString += UtilClass.HexPrefix + SFCDisasm.ConvertRAMtoROMAddress(ar.Get3Byte(pos + 1)).ToString("X6");
+					} else {
+						ArgString += UtilClass.HexPrefix + ar.Get3Byte(pos + 1).ToString("X6");
+					}
 					break;
 				case PluginBase.ArgType.Long_X:
-					ArgString += UtilClass.HexPrefix + SFCDisasm.ConvertRAMtoROMAddress(ar.Get3Byte(pos + 1)).ToString("X6") +"+X";
+					if (SFCDisasm.CheckROMRangeOnRAM(ar.Get3Byte(pos + 1))) {
+						ArgString += UtilClass.HexPrefix + SFCDisasm.ConvertRAMtoROMAddress(ar.Get3Byte(pos + 1)).ToString("X6") +"+X";
+					} else {
+						ArgString += UtilClass.HexPrefix + ar.Get3Byte(pos + 1).ToString("X6") +"+X";
+					}
 					break;
 				case ArgType.IndLong:
 					ArgString += UtilClass.HexPrefix + "(DP[" + UtilClass.HexPrefix + ar.Get1Byte(pos+1).ToString("X2") + "])";

@@ -114,11 +114,15 @@ namespace PluginBase {
                 {
                     int buf = UtilClass.ParseHex(txtBank.Text.Trim());
                     // The entered bank is compared as buf << 16 against the routine's own bank; a
-                    // bank equal to the current one leaves SRInfo.bank unchanged. Example: text
+                    // bank equal to the current one is stored as -1 (no bank). Example: text
                     // 0x12 gives 0x120000.
                     if ((buf << 16) != SFCDisasm.GetCurrentBank(td.StartAddr))
                     {
                         SRInfo.bank = buf;
+                    }
+                    else
+                    {
+                        SRInfo.bank = -1;
                     }
                 }
                 catch

@@ -880,9 +880,9 @@ namespace PluginBase
                         int bitsize = fd.Scm.bitsize;
                         if (bytepos != -1)
                         {
-                            // Sint values are read as unsigned bits and cast to short, so an 8-bit
-                            // value of 0xFF reads as 255, not -1.
-                            short value = (short)((ByteArrayList)ar).GetValue(startpos + bytepos, bitpos, bitsize);
+                            // Sint values are sign-extended from their bit size, so an 8-bit value
+                            // of 0xFF reads as -1.
+                            short value = (short)(((ByteArrayList)ar).GetValue(startpos + bytepos, bitpos, bitsize) << (32 - bitsize) >> (32 - bitsize));
                             dr[fd.Scm.name] = value;
                         }
                     }
@@ -1420,8 +1420,7 @@ namespace PluginBase
 
         /// <summary>
         /// Writes one field value back into the ROM image. Negative Sint values are stored in two's
-        /// complement for 8 or 16 bits, e.g. -3 in 8 bits is 256 - 3 = 253 (0xFD); a negative value
-        /// of any other bit size is written as 0. A write failure is shown as a message box, not
+        /// complement of their bit size, e.g. -3 in 8 bits is 256 - 3 = 253 (0xFD). A write failure is shown as a message box, not
         /// thrown.
         /// </summary>
         public void UpdateBytes(ScmElem Scm, int StartPos, object Input)
@@ -1461,12 +1460,14 @@ namespace PluginBase
                                 value = 256 - System.Math.Abs((short)Input);
                             else if (bitsize == 16)
                                 value = 65536 - System.Math.Abs((short)Input);
+                            else
+                                value = (1 << bitsize) - System.Math.Abs((short)Input);
                         }
                         else
                         {
                             if (bitsize == 8)
                                 value = System.Math.Abs((short)Input);
-                            else if (bitsize == 16)
+                            else
                                 value = System.Math.Abs((short)Input);
                         }
                     }
@@ -1733,9 +1734,8 @@ namespace PluginBase
         /// </summary>
         public void ChangePosition(int oldstartpos, int oldendpos, ROMIndexElem elem, SRIndexElem selem)
         {
-            // Compares the old end position with the new start position; the rekeying is skipped
-            // only when the two happen to be equal.
-            if (oldendpos != elem.startpos)
+            // The entry is rekeyed only when its start position changed.
+            if (oldstartpos != elem.startpos)
             {
                 this.ROMIndexTable.Remove(oldstartpos);
 

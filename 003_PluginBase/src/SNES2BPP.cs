@@ -79,7 +79,7 @@ namespace PluginBase {
                                         (((CC1 >> (7 - width)) & 1) << 1) +
                                         clstart;
 
-                        if (transparent && pixval == 0) continue;	// 透過パレットの場合
+                        if (transparent && pixval == clstart) continue;	// 透過パレットの場合
 
                         int targetpos = 0;
                         byte targetvalue = 0;
@@ -178,7 +178,9 @@ namespace PluginBase {
             Bitmap bm = tmp.GetBitmap();
             thisbmp.RotateFlip(RotateFlipType.RotateNoneFlipX);
 
-            return CompareBitmaps(thisbmp, bm);
+            bool ret = CompareBitmaps(thisbmp, bm);
+            thisbmp.Dispose();
+            return ret;
         }
 
 
@@ -188,7 +190,9 @@ namespace PluginBase {
             Bitmap bm = tmp.GetBitmap();
             thisbmp.RotateFlip(RotateFlipType.Rotate180FlipX);
 
-            return CompareBitmaps(thisbmp, bm);
+            bool ret = CompareBitmaps(thisbmp, bm);
+            thisbmp.Dispose();
+            return ret;
         }
 
 
@@ -197,7 +201,9 @@ namespace PluginBase {
             Bitmap bm = tmp.GetBitmap();
             thisbmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
 
-            return CompareBitmaps(thisbmp, bm);
+            bool ret = CompareBitmaps(thisbmp, bm);
+            thisbmp.Dispose();
+            return ret;
         }
 
 
@@ -250,6 +256,7 @@ namespace PluginBase {
                         if (col != bm_base.GetPixel(x, y)) {
                             brs = new SolidBrush(col);
                             g.FillRectangle(brs, (startx - rect.Left) * DotByte, (y - rect.Top) * DotByte, (x - startx) * DotByte, DotByte);
+                            brs.Dispose();
                             col = bm_base.GetPixel(x, y);
                             startx = x;
                         }

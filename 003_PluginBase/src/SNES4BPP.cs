@@ -378,7 +378,9 @@ namespace PluginBase {
             Bitmap bm = tmp.GetBitmap();
             thisbmp.RotateFlip(RotateFlipType.RotateNoneFlipX);
 
-            return CompareBitmaps(thisbmp, bm);
+            bool ret = CompareBitmaps(thisbmp, bm);
+            thisbmp.Dispose();
+            return ret;
         }
 
 
@@ -389,7 +391,9 @@ namespace PluginBase {
             // Rotating by 180 degrees and then flipping X gives a vertical flip.
             thisbmp.RotateFlip(RotateFlipType.Rotate180FlipX);
 
-            return CompareBitmaps(thisbmp, bm);
+            bool ret = CompareBitmaps(thisbmp, bm);
+            thisbmp.Dispose();
+            return ret;
         }
 
 
@@ -399,7 +403,9 @@ namespace PluginBase {
             // Rotating by 180 degrees is the same as flipping both horizontally and vertically.
             thisbmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
 
-            return CompareBitmaps(thisbmp, bm);
+            bool ret = CompareBitmaps(thisbmp, bm);
+            thisbmp.Dispose();
+            return ret;
         }
 
 
@@ -461,6 +467,7 @@ namespace PluginBase {
                         if (col != bm_base.GetPixel(x, y)) {
                             brs = new SolidBrush(col);
                             g.FillRectangle(brs, (startx - rect.Left) * DotByte, (y - rect.Top) * DotByte, (x - startx) * DotByte, DotByte);
+                            brs.Dispose();
                             col = bm_base.GetPixel(x, y);
                             startx = x;
                         }
@@ -470,6 +477,7 @@ namespace PluginBase {
                     // The last run in each row is filled to rect.Right, which is 32, not the
                     // bitmap width of 8. The part past the image edge is clipped.
                     g.FillRectangle(brs, (startx - rect.Left) * DotByte, (y - rect.Top) * DotByte, (rect.Right - startx) * DotByte, DotByte);
+                    brs.Dispose();
                 }
             }
             return bm;

@@ -267,6 +267,7 @@ namespace PluginBase
 			var result = form.ShowDialog();
 			if( result == DialogResult.OK )
 				defaultstring = form.GetInputString();
+			form.Dispose();
 			return result;
 		}
 		
@@ -401,6 +402,7 @@ namespace PluginBase
 	    {
 	    	// Other formats are redrawn into a new 32bpp ARGB bitmap, so the format of the result
 	    	// differs from the source.
+	    	dst_img.Dispose();
 	    	dst_img = new Bitmap( bmp.Width * rate, bmp.Height * rate );
 			using( Graphics g = Graphics.FromImage( dst_img ) )
 			{
