@@ -270,6 +270,34 @@ namespace SFCGENEditor.Tests
 		}
 
 		[Fact]
+		public void Manager_renames_two_folders_and_the_history_drops_both_and_stays_on_its_current_node()
+		{
+			string rom = Prepare( map: RomMap.Replace( "<DNODE name=\"Tables\">", "<DNODE name=\"Other\"><DNODE name=\"Inner\"/></DNODE><DNODE name=\"Tables\">" ) );
+			Run( f =>
+			{
+				Open( f, rom );
+				// history: ROM索引, Init, Sub1 (current), Other, Tables
+				foreach( string node in new[] { "$000000 Init", "$000010 Sub1", "Other", "Tables" } )
+					Select( f, node );
+				Click( f, "MovePrev_Click" );
+				Click( f, "MovePrev_Click" );
+				WhenShown<ManageTreeDataNodeForm>( m =>
+				{
+					foreach( string folder in new[] { "Other", "Tables" } )
+					{
+						Tree( m ).SelectedNode = Tree( m ).Nodes.Find( folder, true )[ 0 ];
+						Input( folder + "2" );
+						Press( m, "btnRename" );
+					}
+					Press( m, "btnCancel" );
+				} );
+				Click( f, "ManageDataTreeNode_Click" );
+				Assert.Equal( "$000010 Sub1", f.ROMTreeV.SelectedNode.Name );
+				Assert.Equal( 3, ( (System.Collections.IList)Get( f, "NodeHistory" ) ).Count );
+			} );
+		}
+
+		[Fact]
 		public void Change_table_definition_sets_the_record_count_and_cancel_keeps_it()
 		{
 			string rom = Prepare();

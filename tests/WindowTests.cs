@@ -318,6 +318,12 @@ namespace SFCGENEditor.Tests
 			{
 				Open( f, rom );
 				Assert.Same( Get( f, "RomIndexMenuStrip" ), f.DataV.ContextMenuStrip );
+				// with no current cell the menu opens with its routine items off
+				f.DataV.CurrentCell = null;
+				var menu = (ContextMenuStrip)Get( f, "RomIndexMenuStrip" );
+				menu.Show( f.DataV, 10, 10 );
+				Assert.False( ( (ToolStripItem)Get( f, "ChangeSRInfoInROMIndex" ) ).Enabled );
+				menu.Close();
 				Select( f, "PtrTable" );
 				Assert.Same( Get( f, "DataGridMenuStrip" ), f.DataV.ContextMenuStrip );
 				Select( f, "$000000 Init" );
@@ -360,6 +366,14 @@ namespace SFCGENEditor.Tests
 				Assert.Equal( "32816", f.DataV.GetClipboardContent().GetText().Trim() );
 				Click( f, "NoConvert_Click" );
 				Assert.Equal( "8030", f.DataV.GetClipboardContent().GetText().Trim() );
+				// the unselected first cell of the top row keeps its place
+				f.DataV.ClearSelection();
+				f.DataV.Rows[ 0 ].Cells[ "flag" ].Selected = true;
+				f.DataV.Rows[ 1 ].Cells[ "ptr" ].Selected = true;
+				Click( f, "AddPrefix_Click" );
+				Assert.StartsWith( "\t$01", f.DataV.GetClipboardContent().GetText() );
+				Click( f, "ConvertToDec_Click" );
+				Assert.StartsWith( "\t1", f.DataV.GetClipboardContent().GetText() );
 			} );
 		}
 	}
@@ -443,6 +457,13 @@ namespace SFCGENEditor.Tests
 				Click( f, "PasteFromClipboard_Click" );
 				Assert.Equal( new byte[] { 7 }, Bytes( 0x107, 1 ) );
 				Assert.Equal( new byte[] { 8 }, Bytes( 0x10B, 1 ) );
+				// the read-only record number is passed over
+				Clipboard.SetText( "9\t2" );
+				f.DataV.CurrentCell = f.DataV.Rows[ 0 ].Cells[ "Num" ];
+				Answer( DialogResult.Yes );
+				Click( f, "PasteFromClipboard_Click" );
+				Assert.Equal( 0, f.DataV.Rows[ 0 ].Cells[ "Num" ].Value );
+				Assert.Equal( new byte[] { 2 }, Bytes( 0x100, 1 ) );
 			} );
 		}
 
@@ -815,8 +836,10 @@ namespace SFCGENEditor.Tests
 				WaitUntil( () => !search.Searching );
 				Assert.Contains( results.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any( s => s.Text.Contains( "000002" ) ) );
 
-				// Init calls the long routine Sub2 with JSL $008020 at 0x000008
+				// Init calls the long routine Sub2 with JSL $008020 at 0x000008; a search still
+				// running gives way to this one
 				Select( f, "$000020 Sub2" );
+				( (Button)Get( search, "btnOK" ) ).PerformClick();
 				Click( f, "SearchCallSR_Click" );
 				WaitUntil( () => !search.Searching );
 				Assert.Equal( "22 20 80 00", ( (ComboBox)Get( search, "cmbSearchString" ) ).Text );

@@ -235,8 +235,8 @@ namespace SFCGENEditor
 
             // The test looks one step ahead (-10), so the button turns off before the image can
             // vanish. Example: width 40 and StartPoint.X at -30 after the step gives -40 + 40 = 0,
-            // which is not < 0, so it stays enabled for one more step.
-            if (StartPoint.X - 10 + MagnifiedImage.Width < 0)
+            // so it turns off while 10 columns are still shown.
+            if (StartPoint.X - 10 + MagnifiedImage.Width <= 0)
             {
                 buttonLeft.Enabled = false;
             }
@@ -271,7 +271,7 @@ namespace SFCGENEditor
             StartPoint.Y -= 10;
 
             // Same look-ahead rule as the horizontal buttons, applied to height.
-            if (StartPoint.Y - 10 + MagnifiedImage.Height < 0)
+            if (StartPoint.Y - 10 + MagnifiedImage.Height <= 0)
             {
                 buttonUP.Enabled = false;
             }
@@ -408,13 +408,14 @@ namespace SFCGENEditor
             // ROM再配置するテキストボックス表示
             if (!ShowingROMIndex())
                 return;
-            // With no selection the index stays -1 and the row lookup below throws. The outer
-            // catch shows that as an error box.
+            // With no selection the index stays -1 and nothing is moved.
             int SelectedIndex = -1;
             if (DataPartGridView.SelectedRows.Count > 0)
                 SelectedIndex = DataPartGridView.SelectedRows[0].Index;
             else if (DataPartGridView.SelectedCells.Count > 0)
                 SelectedIndex = DataPartGridView.SelectedCells[0].RowIndex;
+            if (SelectedIndex == -1)
+                return;
 
             ROMIndexType rit = DataPartGridView.Rows[SelectedIndex].Cells["Type"].Value as ROMIndexType;
             if (!(rit is ROMIndexType_Uncategorized) && !(rit is ROMIndexType_ConstInSR))
@@ -548,6 +549,7 @@ namespace SFCGENEditor
                 {
                     string tval = e.Value.ToString();
                     e.Value = UtilClass.ParseHex(tval);
+                    e.ParsingApplied = true;
                 }
                 catch
                 {
@@ -754,7 +756,8 @@ namespace SFCGENEditor
                 if (NodeHistory[i] == null)
                 {
                     NodeHistory.RemoveAt(i);
-                    CurrentHistoryIndex--;
+                    if (i <= CurrentHistoryIndex)
+                        CurrentHistoryIndex--;
                 }
             }
 

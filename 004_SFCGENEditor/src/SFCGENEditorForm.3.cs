@@ -801,11 +801,10 @@ namespace SFCGENEditor
 					catch { }
 					try
 					{
-						// This checks only the root nodes, so a node added under a deeper
-						// TargetTopNode stays in the tree after a failure.
-						if (this.ROMTreeView.Nodes.Contains(tn))
+						// The node was added under TargetTopNode, so it is removed from there.
+						if (TargetTopNode.Nodes.Contains(tn))
 						{
-							this.ROMTreeView.Nodes.Remove(tn);
+							TargetTopNode.Nodes.Remove(tn);
 						}
 					}
 					catch { }

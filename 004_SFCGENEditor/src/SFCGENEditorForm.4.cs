@@ -149,6 +149,7 @@ namespace SFCGENEditor
 								RefreshCurrentTable();
 							}
 						} catch {
+							ErrorMessageBox.Show("要素数の変更に失敗しました", "要素数の変更");
 						}
 					}
 				}
@@ -342,6 +343,7 @@ namespace SFCGENEditor
 								}
 							}
 						} catch {
+							ErrorMessageBox.Show("インポートに失敗しました", "外部ファイルのインポート");
 						} finally {
 							if(fs != null) {
 								fs.Dispose();

@@ -64,7 +64,7 @@ namespace SFCGENEditor {
                             }
                             try {
 
-                                if (this.DataV.Columns.IsReadOnly) {
+                                if (this.DataV.Columns[startColumn + x].ReadOnly) {
                                     continue;
                                 }
                                 // Combo columns take the value whose display text matches the
@@ -285,18 +285,21 @@ namespace SFCGENEditor {
 
         /// <summary>
         /// Replaces history entries that are no longer in the tree with the first node of the same
-        /// text found by search, or drops them if none is found. CurrentHistoryIndex is decremented
-        /// for every removal and incremented only when a replacement is made.
+        /// text found by search, or drops them if none is found. CurrentHistoryIndex moves back
+        /// only for an entry dropped at or before it.
         /// </summary>
         private void RemakeNodeHistory() {
             for (int i = 0; i < NodeHistory.Count; i++) {
                 if (!this.ROMTreeView.Nodes.Contains(NodeHistory[i])) {
                     TreeNode[] tnc = this.ROMTreeView.Nodes.Find(NodeHistory[i].Text, true);
                     NodeHistory.RemoveAt(i);
-                    CurrentHistoryIndex--;
                     if (tnc.Length != 0) {
                         NodeHistory.Insert(i,tnc[0]);
-                        CurrentHistoryIndex++;
+                    } else {
+                        if (i <= CurrentHistoryIndex) {
+                            CurrentHistoryIndex--;
+                        }
+                        i--;
                     }
                 }
             }
@@ -703,6 +706,7 @@ namespace SFCGENEditor {
                     RefreshCurrentTable();
                 }
             } catch {
+                ErrorMessageBox.Show("レコードサイズの変更に失敗しました", "レコードサイズの変更");
             }
         }
         /// <summary>
@@ -789,6 +793,9 @@ namespace SFCGENEditor {
             ChangeSRInfoInROMIndex.Enabled = false;
             SearchCallSRInROMIndex.Enabled = false;
             CheckEmptyAreaInROMIndex.Enabled = false;
+            if (this.DataPartGridView.CurrentCell == null) {
+                return;
+            }
             int startaddr = UtilClass.ParseInt(DataPartGridView.Rows[this.DataPartGridView.CurrentCell.RowIndex].Cells[2].Value.ToString());
             BinaryPosition bp = ds.GetBP(startaddr);
             if (bp == null) {

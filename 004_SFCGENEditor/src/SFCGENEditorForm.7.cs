@@ -245,8 +245,9 @@ namespace SFCGENEditor
                 sb.AppendLine(MakeOneLineString(strArray2));
             }
 
-            // Trim drops the newline that the last AppendLine adds.
-            string newstr = sb.ToString().Trim();
+            // TrimEnd drops the newline that the last AppendLine adds; a leading tab of an empty
+            // first cell stays.
+            string newstr = sb.ToString().TrimEnd();
             if (newstr.EndsWith("\t"))
             {
                 // The cut length is taken from str, the text before conversion, not from newstr.
@@ -323,7 +324,7 @@ namespace SFCGENEditor
                 sb.AppendLine(MakeOneLineString(strArray2));
             }
 
-            string newstr = sb.ToString().Trim();
+            string newstr = sb.ToString().TrimEnd();
             if (newstr.EndsWith("\t"))
             {
                 newstr = newstr.Substring(0, str.Length - 1);

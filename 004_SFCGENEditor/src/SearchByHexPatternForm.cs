@@ -74,6 +74,9 @@ namespace SFCGENEditor
 			chkSROnly.Checked = bProgram;
 			chkUndefined.Checked = bEmpty;
 
+			// A search still running is stopped first, so the button starts the new one.
+			if (Searching)
+				btnOK_Click(null, null);
 			btnOK_Click(null, null);
 		}
 		private void btnOK_Click(object sender, EventArgs e)
@@ -115,7 +118,7 @@ namespace SFCGENEditor
 		{
 			string str = cmbSearchString.Text.Trim().ToUpper();
 			str = str.Replace("\t", "");
-			string[] words = str.Split(' ');
+			string[] words = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < words.Length; ++i)
 			{
 				try
@@ -157,8 +160,7 @@ namespace SFCGENEditor
 					ErrorMessageBox.Show("開始位置は0以上にしてください");
 					return false;
 				}
-				// end may equal ds.ar.Count here, one past the last index given in the message.
-				if (end > ds.ar.Count)
+				if (end >= ds.ar.Count)
 				{
 					ErrorMessageBox.Show("終了位置は" + (ds.ar.Count - 1).ToString("X6") + "以下にしてください");
 					return false;
@@ -224,8 +226,8 @@ namespace SFCGENEditor
 		{
 			if (chkSetRange.Checked)
 			{
-				StartAddress = UtilClass.ParseInt(txtStart.Text);
-				EndAddress = UtilClass.ParseInt(txtEnd.Text);
+				StartAddress = UtilClass.ParseHex(txtStart.Text);
+				EndAddress = UtilClass.ParseHex(txtEnd.Text);
 			}
 			else
 			{
@@ -303,7 +305,9 @@ namespace SFCGENEditor
 				statusStrip1.Items[0].Text = n.ToString() + "件ヒット";
 			if (StopbyUser)
 				statusStrip1.Items[0].Text += " 検索を中止しました";
-			btnOK_Click(null, null);
+			// A search already stopped by the user is not started again.
+			if (Searching)
+				btnOK_Click(null, null);
 		}
 		public void DoSearch()
 		{
@@ -314,7 +318,7 @@ namespace SFCGENEditor
 
 			// Scans from sc.Start for each match of the pattern; the next scan starts one pattern
 			// length past a hit, so overlapping matches are not reported.
-			while (p < sc.End)
+			while (p <= sc.End)
 			{
 				try
 				{
@@ -330,6 +334,8 @@ namespace SFCGENEditor
 					break;
 				}
 
+				if (p == -1 || p > sc.End)
+					break;
 				// The limit check runs after the next match is found, so hit becomes limit+1 only
 				// when there is at least one match beyond the limit, which EndSearching reports as
 				// "more than 100".
@@ -338,8 +344,6 @@ namespace SFCGENEditor
 					++hit;
 					break;
 				}
-				if (p == -1 || p > sc.End)
-					break;
 
 				// ShowFoundAddress touches the list view and status strip, so it must run on the
 				// UI thread; it returns how many rows were added for this address, which can be
