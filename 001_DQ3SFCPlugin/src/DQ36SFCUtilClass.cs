@@ -183,9 +183,10 @@ namespace DQ3SFCPlugin
             {
                 int imagepos = ds.ar.Get2Byte(bpGraphicInfo.StartPos + (pos + i) * bpGraphicInfo.ElementSize);
 
-                // Only positions above 0x16A1 are moved; lower ones keep their value. Two entries
-                // with the same old position would make dopos.Add throw.
-                if (imagepos > movepos)
+                // Only positions above 0x16A1 are moved; lower ones keep their value, and so does
+                // one already in its slot. Two entries with the same old position would make
+                // dopos.Add throw.
+                if (imagepos > movepos && imagepos != startpos + i)
                 {
                     ds.ar.Set2Byte(bpGraphicInfo.StartPos + (pos + i) * bpGraphicInfo.ElementSize, startpos + i);
                     dopos.Add(imagepos, i + startpos);

@@ -942,9 +942,8 @@ namespace DQ3SFCPlugin
 
         /// <summary>
         /// Lays out the shared note parameter first when this note starts it or refers to it, then
-        /// places the note byte right after it. The note offset is the running offset minus the
-        /// parameter size. For example, a parameter at 0x100 of size 2 leaves Offset at 0x102, so
-        /// the note gets 0x100 and the running offset becomes 0x103.
+        /// places the note byte right after it. For example, a parameter at 0x100 of size 2 leaves
+        /// Offset at 0x102, so the note gets 0x102 and the running offset becomes 0x103.
         /// </summary>
         public override void AdjustOffset(ref int Offset)
         {
@@ -953,9 +952,7 @@ namespace DQ3SFCPlugin
                 NP.AdjustOffset(ref Offset);
             }
 
-            // This value equals the parameter's own offset when the parameter was just laid out,
-            // so a lookup at that address matches the note first in CheckOffset.
-            this.Offset = Offset - NP.GetDataSize();
+            this.Offset = Offset;
             Offset = Offset + 1;
         }
 
@@ -1045,7 +1042,7 @@ namespace DQ3SFCPlugin
     /// <summary>
     /// Builds the note-to-MML table. The range 0x80–0xC7 covers six octaves of 12 semitones each,
     /// labelled o1 to o6; for example 0x8E gives o2 d. The range 0xC8–0xCF holds the notes c
-    /// through g of o8. 0xD0 is the tie and 0xD1 is the rest.
+    /// through g of o7. 0xD0 is the tie and 0xD1 is the rest.
     /// </summary>
     public class NoteMap
     {
@@ -1071,7 +1068,7 @@ namespace DQ3SFCPlugin
             for (int i = 0; i < 8; i++)
             {
                 mmlinfo = new MMLInfo();
-                mmlinfo.oct = "o8";
+                mmlinfo.oct = "o7";
                 mmlinfo.tone = tones[i];
                 NotetoMML.Add(0xC8 + i, mmlinfo);
             }

@@ -670,9 +670,8 @@ namespace DQ3SFCPlugin
 			if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				Bitmap img = null;
 				try {
-					// The stream is never closed here, so the file stays open while the bitmap is
-					// in use.
-					img = (Bitmap)Bitmap.FromStream(new FileStream(openFileDialog1.FileName, FileMode.Open, FileAccess.Read));
+					// The file is read into memory, so it is not kept open while the bitmap is in use.
+					img = (Bitmap)Bitmap.FromStream(new MemoryStream(File.ReadAllBytes(openFileDialog1.FileName)));
 					if (img.PixelFormat != PixelFormat.Format4bppIndexed
 							&& img.PixelFormat != PixelFormat.Format8bppIndexed) {
 						MessageBox.Show("16色ビットマップまたは256色ビットマップのみ対応しています。");

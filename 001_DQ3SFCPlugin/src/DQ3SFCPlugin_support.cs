@@ -561,15 +561,16 @@ namespace DQ3SFCPlugin
                     {
                         color = new SolidBrush(c1);
                         g.FillRectangle(color, (cc - TargetRect.Left) * MagRate, (i - TargetRect.Top) * MagRate, (j - cc) * MagRate, 1 * MagRate);
+                        color.Dispose();
                         c1 = bmp.GetPixel(j, i);
                         cc = j;
                     }
                 }
 
-                // Fills the last run up to the right edge; each brush is left for the garbage
-                // collector.
+                // Fills the last run up to the right edge.
                 color = new SolidBrush(c1);
                 g.FillRectangle(color, (cc - TargetRect.Left) * MagRate, (i - TargetRect.Top) * MagRate, (TargetRect.Right - cc) * MagRate, 1 * MagRate);
+                color.Dispose();
             }
 
             g.Dispose();

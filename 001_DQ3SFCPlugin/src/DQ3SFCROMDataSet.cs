@@ -441,6 +441,10 @@ namespace DQ3SFCPlugin
         private void SetBattleMsgInfo()
         {
             BinaryPosition bp = this.GetBP(DQ36TableNames.BattleMsg);
+            if (bp == null)
+            {
+                return;
+            }
 
             Int32 add = bp.StartPos;
             Int32 num = 0;
@@ -956,9 +960,9 @@ namespace DQ3SFCPlugin
                 {
                     for (Int32 i = diff; i < 0; i++)
                     {
-                        // Each pass inserts one 2-byte 0xFF unit; over -diff passes this refills
+                        // Each pass inserts one 2-byte 0xFFFF unit; over -diff passes this refills
                         // the space the entry gave up at the end of the region.
-                        this.ar.Insert2Byte(bp.EndPos + diff * 2, 0xFF);
+                        this.ar.Insert2Byte(bp.EndPos + diff * 2, 0xFFFF);
                     }
                 }
                 // LastAddr is kept in bytes, while diff is counted in 2-byte units.
@@ -2212,7 +2216,7 @@ namespace DQ3SFCPlugin
             BinaryPosition bp = this.GetBP(DQ36TableNames.GraphicPosition);
             BinaryPosition mp1 = this.GetBP(DQ36TableNames.MapParts1);
             DataRow newdr = dr.Table.NewRow();
-            for (Int32 i = 0; i < bp.ElementCount; i++)
+            for (Int32 i = 0; i < dr.Table.Columns.Count; i++)
             {
                 newdr[i] = dr[i];
             }

@@ -20,9 +20,9 @@ namespace DQ3SFCPlugin
 			List<int> retar = new List<int>();
 			ByteArrayList tempar = new ByteArrayList();
 			Dictionary<int, byte> allst = new Dictionary<int, byte>();
-			// This fills only indices 0 to 1022. A back-reference that reaches index 1023 before
-			// it has been written would fail the read.
-			for (int i = 0; i < MaxSize - 1; ++i)
+			// The whole window starts as zero, so a back-reference may read any index before it
+			// has been written.
+			for (int i = 0; i < MaxSize; ++i)
 			{
 				allst.Add(i, 0);
 			}

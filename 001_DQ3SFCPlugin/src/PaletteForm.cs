@@ -74,7 +74,7 @@ namespace DQ3SFCPlugin
                     panel.TextAlign = ContentAlignment.MiddleCenter;
 
                     panel.Click += panel_Click;
-                    panel.MouseDoubleClick += panelbase_MouseDoubleClick;
+                    panel.MouseDoubleClick += panel_MouseDoubleClick;
                     panel.BackColor = SystemColors.Control;
                     // With the foreground equal to the background, any number text on the panel is
                     // invisible.
@@ -267,6 +267,7 @@ namespace DQ3SFCPlugin
                     if (wb != null)
                     {
                         wb.Close();
+                        wb = null;
                     }
                 }
                 finally
@@ -326,6 +327,7 @@ namespace DQ3SFCPlugin
             if (img.PixelFormat != PixelFormat.Format8bppIndexed && img.PixelFormat != PixelFormat.Format4bppIndexed)
             {
                 ErrorMessageBox.Show("パレット数は256色もしくは16色のみ対応しています");
+                img.Dispose();
                 return;
             }
 
@@ -353,6 +355,7 @@ namespace DQ3SFCPlugin
             {
                 ErrorMessageBox.Show("インポートが完了しませんでした");
             }
+            img.Dispose();
         }
 
         /// <summary>
@@ -440,8 +443,11 @@ namespace DQ3SFCPlugin
 
         private void PaletteForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is cancelled and the window is hidden instead, so the same form and its
-            // panels, with their colours, are reused when it is shown again.
+            // A close by the user is cancelled and the window is hidden instead, so the same form
+            // and its panels, with their colours, are reused when it is shown again. Any other
+            // close, such as the application exiting, goes ahead.
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             e.Cancel = true;
             parentPlugin.Paletteform.Hide();
         }

@@ -43,8 +43,8 @@ namespace DQ3SFCPlugin
             DataRow newrow = null;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                // A row is added to the table only when the next row is started, so a last row
-                // that is only partly filled is never added.
+                // A row is added to the table when the next row is started; the last row, full or
+                // partly filled, is added after the loop.
                 if (i % MaxCol == 0)
                 {
                     if (newrow != null)
@@ -56,6 +56,10 @@ namespace DQ3SFCPlugin
                 }
                 int n = i % MaxCol + 1;
                 newrow[n] = dt.Rows[i][1];
+            }
+            if (newrow != null)
+            {
+                Rows.Add(newrow);
             }
         }
     }
@@ -186,10 +190,9 @@ namespace DQ3SFCPlugin
 
 		private void SetMapPartsOneRecordInfo(int index, ref MapPartsData mpd)
 		{
-			// This position uses a fixed width of 16 map parts; the tile indexes below follow the
-			// order of ConvertToSNES4BPP, which steps by the real image width.
-			int xPointCount = index % MapPartsSize;
-			int yPointCount = index / MapPartsSize;
+			// The position steps by the real image width in map parts, as ConvertToSNES4BPP does.
+			int xPointCount = index % (ImportBmp.Width / MapPartsSize);
+			int yPointCount = index / (ImportBmp.Width / MapPartsSize);
 
 			Rectangle rect = new Rectangle(0, 0, ImportBmp.Width, ImportBmp.Height);
 			BitmapData bd = ImportBmp.LockBits(rect, ImageLockMode.ReadOnly, ImportBmp.PixelFormat);
@@ -561,8 +564,7 @@ namespace DQ3SFCPlugin
 
 		/// <summary>
 		/// Merges with the map parts already in the ROM. Parts already present reuse their ROM
-		/// index and new parts are added after them. Add throws if one part matches two ROM
-		/// entries.
+		/// index, the first of several that match, and new parts are added after them.
 		/// </summary>
 		private void AdjustMapPartsData()
 		{
@@ -579,6 +581,7 @@ namespace DQ3SFCPlugin
 					{
 						newOrgConvert.Add(i, j);
 						isnew = false;
+						break;
 					}
 				}
 				if (isnew)
