@@ -1420,8 +1420,8 @@ namespace PluginBase
 
         /// <summary>
         /// Writes one field value back into the ROM image. Negative Sint values are stored in two's
-        /// complement of their bit size, e.g. -3 in 8 bits is 256 - 3 = 253 (0xFD). A write failure is shown as a message box, not
-        /// thrown.
+        /// complement of their bit size, e.g. -3 in 8 bits is 256 - 3 = 253 (0xFD). A write
+        /// failure is shown as a message box, not thrown.
         /// </summary>
         public void UpdateBytes(ScmElem Scm, int StartPos, object Input)
         {
