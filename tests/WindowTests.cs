@@ -457,6 +457,10 @@ namespace SFCGENEditor.Tests
 				Click( f, "PasteFromClipboard_Click" );
 				Assert.Equal( new byte[] { 7 }, Bytes( 0x107, 1 ) );
 				Assert.Equal( new byte[] { 8 }, Bytes( 0x10B, 1 ) );
+				// an empty clipboard pastes nothing
+				Clipboard.Clear();
+				Click( f, "PasteFromClipboard_Click" );
+				Assert.Equal( new byte[] { 7 }, Bytes( 0x107, 1 ) );
 				// the read-only record number is passed over
 				Clipboard.SetText( "9\t2" );
 				f.DataV.CurrentCell = f.DataV.Rows[ 0 ].Cells[ "Num" ];

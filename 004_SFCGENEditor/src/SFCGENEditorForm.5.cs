@@ -25,7 +25,8 @@ namespace SFCGENEditor {
                 return;
             }
 
-            if (idat.GetDataPresent(DataFormats.CommaSeparatedValue) || idat.GetDataPresent(DataFormats.Text)) {
+            // An empty clipboard gives no data object, and nothing is pasted.
+            if (idat != null && (idat.GetDataPresent(DataFormats.CommaSeparatedValue) || idat.GetDataPresent(DataFormats.Text))) {
                 char splitchar = '\t';
                 // The current cell's original colours are saved so they can be put back after it
                 // is highlighted red as the paste origin.
