@@ -33,7 +33,7 @@ namespace DQ3SFCPlugin
 				}
 
 				DataRow OneRow = ds.GetOneRowInfo(DQ36TableNames.BG3_Index, index);
-				System.Collections.Generic.List<int> aryint = null;
+				List<int> aryint = null;
 				Width = (int)OneRow["width"];
 				Height = (int)OneRow["height"];
 
@@ -44,27 +44,27 @@ namespace DQ3SFCPlugin
 				drx = ds.GetPaletteIndex(PAID);
 				aryint = ds.GetMapPatternArray(
 					SFCDisasm.ConvertRAMtoROMAddress((int)OneRow["データアドレス"]), count);
-				System.Collections.Generic.List<Bitmap> ar = new System.Collections.Generic.List<Bitmap>();
+				List<Bitmap> ar = new List<Bitmap>();
 				int mapparts = (int)OneRow["マップパーツ2群ID"];
 				int maxpartsnum = (int)ds.GetOneRowInfo(DQ36TableNames.MapParts2Group, mapparts)["マップパーツ数"];
 				// Identical part numbers are rendered only once and the cached bitmap is reused.
-				System.Collections.Generic.Dictionary<int, Bitmap> ht = new System.Collections.Generic.Dictionary<int, Bitmap>();
+				Dictionary<int, Bitmap> ht = new Dictionary<int, Bitmap>();
 				MapParts2BMP smbmp = new MapParts2BMP(ds);
 				int mappartsentry = ds.GetMapParts2StartEntry(mapparts);
 				smbmp.SetMapPartsStartPos(mappartsentry);
 				for (int i = 0; i < count; ++i)
 				{
 					Bitmap bm1 = null;
-					int num1 = aryint[i] + mappartsentry;
-					if (ht.ContainsKey(num1))
+					int partsindex = aryint[i] + mappartsentry;
+					if (ht.ContainsKey(partsindex))
 					{
-						bm1 = ht[num1];
+						bm1 = ht[partsindex];
 					}
 					else
 					{
-						smbmp.SetInfoForIntermediateBitmap(num1);
+						smbmp.SetInfoForIntermediateBitmap(partsindex);
 						bm1 = smbmp.GetBitmap();
-						ht.Add(num1, bm1);
+						ht.Add(partsindex, bm1);
 					}
 					ar.Add(bm1);
 				}

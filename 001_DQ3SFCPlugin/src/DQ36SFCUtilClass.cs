@@ -193,7 +193,7 @@ namespace DQ3SFCPlugin
                 }
             }
 
-            ByteArrayList clearByteArray = new ByteArrayList(SNES4BPP.DataSize, (byte)0xFF);
+            ByteArrayList clearByteArray = new ByteArrayList(SNES4BPP.DataSize, 0xFF);
 
             // Each tile is copied before its source is cleared. Clearing first would copy 0xFF
             // bytes if a destination were the same as another pair's source.

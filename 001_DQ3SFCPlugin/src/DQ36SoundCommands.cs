@@ -520,7 +520,7 @@ namespace DQ3SFCPlugin
     }
     #endregion
 
-    #region Subcommmands
+    #region Subcommands
 
 
     /// <summary>
@@ -904,7 +904,7 @@ namespace DQ3SFCPlugin
         }
     }
 
-    #region Note and Lengthes
+    #region Note and Lengths
     class Note : DQ36SoundCommands
     {
         public int NoteVal;
@@ -947,7 +947,7 @@ namespace DQ3SFCPlugin
         /// </summary>
         public override void AdjustOffset(ref int Offset)
         {
-            if(NP.Top || NP.Refferred)
+            if(NP.Top || NP.Referred)
             {
                 NP.AdjustOffset(ref Offset);
             }
@@ -1109,11 +1109,11 @@ namespace DQ3SFCPlugin
         public int Duration;
         public int Velocity;
         public bool Top;
-        public bool Refferred;
+        public bool Referred;
 
         public NoteParam():base() { }
         /// <summary>
-        /// Top and Refferred are not copied, so a clone starts with both false.
+        /// Top and Referred are not copied, so a clone starts with both false.
         /// </summary>
         public NoteParam(NoteParam obj) : base(obj)
         {
@@ -1179,7 +1179,7 @@ namespace DQ3SFCPlugin
         }
 
         /// <summary>
-        /// Compares only the encoded fields; Offset, Top and Refferred are ignored.
+        /// Compares only the encoded fields; Offset, Top and Referred are ignored.
         /// </summary>
         public bool IsSame(NoteParam obj)
         {

@@ -41,9 +41,9 @@ namespace DQ3SFCPlugin
             c2bdt = new Char2BDT();
             // The tables are moved from the source set into this one. Clearing the source first is
             // needed, because a DataTable can only belong to a single DataSet.
-            DataTable[] tArray = new DataTable[((DataSet)ds).Tables.Count];
-            ((DataSet)ds).Tables.CopyTo(tArray, 0);
-            ((DataSet)ds).Tables.Clear();
+            DataTable[] tArray = new DataTable[ds.Tables.Count];
+            ds.Tables.CopyTo(tArray, 0);
+            ds.Tables.Clear();
             base.Tables.Clear();
             base.Tables.AddRange(tArray);
             if (this.Tables.Contains(DQ36TableNames.SmallFontDiffTable))
@@ -476,7 +476,7 @@ namespace DQ3SFCPlugin
                 else
                 {
 
-                    str += this.c1bdt.ConvertToString((Int32)this.ar.Get1Byte(add));
+                    str += this.c1bdt.ConvertToString(this.ar.Get1Byte(add));
                     txtcnt++;
                 }
                 add++;
@@ -503,7 +503,7 @@ namespace DQ3SFCPlugin
             {
                 // LastAddr points at the final terminator, so this difference is the text length
                 // without the terminator.
-                OriginalLength = (Int32)(dt.LastAddr - (Int32)dt.Rows[index]["Address"]);
+                OriginalLength = dt.LastAddr - (Int32)dt.Rows[index]["Address"];
             }
             DataRow dr = dt.Rows[index];
             String str = dr["Contents"].ToString();
@@ -585,7 +585,7 @@ namespace DQ3SFCPlugin
             }
             else
             {
-                OriginalLength = (Int32)(dt.LastAddr - (Int32)dt.Rows[index]["Address"]);
+                OriginalLength = dt.LastAddr - (Int32)dt.Rows[index]["Address"];
             }
             if (OriginalLength >= DQ36SFCUtilClass.CountBattleMsgLength(input))
             {
@@ -815,7 +815,7 @@ namespace DQ3SFCPlugin
                         {
                             break;
                         }
-                        sb.Append(c2bdt.ConvertToString((Int32)this.ar.Get2Byte(add)));
+                        sb.Append(c2bdt.ConvertToString(this.ar.Get2Byte(add)));
                         txtcnt += 2;
                     }
                     add += 2;
@@ -925,7 +925,7 @@ namespace DQ3SFCPlugin
                 else if (tstr.StartsWith("["))
                 {
                     String hexstr = tstr.Substring(1, tstr.Length - 2);
-                    Int32 val = (Int32)UtilClass.ParseInt("$" + hexstr);
+                    Int32 val = UtilClass.ParseInt("$" + hexstr);
                     this.ar.Insert2Byte((Int32)dr["Address"] + count, val);
                 }
                 else
@@ -1165,7 +1165,7 @@ namespace DQ3SFCPlugin
                 }
                 else
                 {
-                    str += this.c1bdt.ConvertToString((Int32)this.ar.Get1Byte(add));
+                    str += this.c1bdt.ConvertToString(this.ar.Get1Byte(add));
                 }
                 add++;
             }
@@ -1182,7 +1182,7 @@ namespace DQ3SFCPlugin
             }
             else
             {
-                OriginalLength = (Int32)(dt.LastAddr - (Int32)dt.Rows[index]["Address"]);
+                OriginalLength = dt.LastAddr - (Int32)dt.Rows[index]["Address"];
             }
             DataRow dr = dt.Rows[index];
             String str = dr["Contents"].ToString();
@@ -1295,7 +1295,7 @@ namespace DQ3SFCPlugin
             }
             else
             {
-                OriginalLength = (Int32)(dt.LastAddr - (Int32)dt.Rows[index]["Address"]);
+                OriginalLength = dt.LastAddr - (Int32)dt.Rows[index]["Address"];
             }
             if (OriginalLength >= input.Length)
             {
@@ -1392,7 +1392,7 @@ namespace DQ3SFCPlugin
                 }
                 else
                 {
-                    str += this.c2bdt.ConvertToString((Int32)this.ar.Get2Byte(add));
+                    str += this.c2bdt.ConvertToString(this.ar.Get2Byte(add));
                 }
                 add += 2;
             }
@@ -1431,7 +1431,7 @@ namespace DQ3SFCPlugin
                 else if (tstr.StartsWith("["))
                 {
                     String hexstr = tstr.Substring(1, tstr.Length - 2);
-                    Int32 val = (Int32)UtilClass.ParseInt("$" + hexstr);
+                    Int32 val = UtilClass.ParseInt("$" + hexstr);
                     this.ar.Insert2Byte((Int32)dr["Address"] + count, val);
                 }
                 else
@@ -1596,7 +1596,7 @@ namespace DQ3SFCPlugin
                 }
                 else
                 {
-                    str += this.c1bdt.ConvertToString((Int32)this.ar.Get1Byte(add));
+                    str += this.c1bdt.ConvertToString(this.ar.Get1Byte(add));
                 }
                 add++;
             }
@@ -1861,7 +1861,7 @@ namespace DQ3SFCPlugin
                 // This is the offset between the import RAM address and the original start
                 // address. It is added to every address in the exported sprite so the data works
                 // at its new place.
-                Int32 YourRAM2AddrInGraphic = obj.SpriteImportAddressRAM
+                Int32 AddressShift = obj.SpriteImportAddressRAM
                     - (Int32)dr["開始アドレス"];
                 obj.SpriteIDByte.AddRange(
                     this.ar.GetRange(SpriteIDIndexPos, spritegraphicIndex.ElementSize));
@@ -1869,12 +1869,12 @@ namespace DQ3SFCPlugin
                 // The copied index entry holds two 3-byte addresses, the start at offset 0 and the
                 // animation start at offset 3, and both are rebased here.
                 obj.SpriteIDByte.Set3Byte(0, obj.SpriteImportAddressRAM);
-                obj.SpriteIDByte.Set3Byte(3, (Int32)dr["アニメ開始アドレス"] + YourRAM2AddrInGraphic);
+                obj.SpriteIDByte.Set3Byte(3, (Int32)dr["アニメ開始アドレス"] + AddressShift);
                 SpriteExtractor se2 = new SpriteExtractor();
                 se2.StartPos = SFCDisasm.ConvertRAMtoROMAddress((Int32)dr["開始アドレス"]);
                 se2.StartPos2 = SFCDisasm.ConvertRAMtoROMAddress((Int32)dr["アニメ開始アドレス"]);
                 se2.EndPos = SpriteRamEndAddr;
-                se2.ShiftAddr(ar, YourRAM2AddrInGraphic, obj.Snes4bppsIndex,
+                se2.ShiftAddr(ar, AddressShift, obj.Snes4bppsIndex,
                     ref obj.SpriteByte, ref obj.SNES4BPPSByte);
             }
             obj.WriteIPSFile(filename);
@@ -1963,25 +1963,25 @@ namespace DQ3SFCPlugin
                     SFCDisasm.ConvertRAMtoROMAddress((Int32)dr_sg["アニメ開始アドレス"]), this.ar);
 
                 Int32 spriteGraphicIndexPos = spriteGIBP.StartPos + spriteGIBP.ElementSize * SpID;
-                Int32 YourRAM2AddrInGraphic = obj.SpriteImportAddressRAM
+                Int32 AddressShift = obj.SpriteImportAddressRAM
                     - (Int32)dr_sg["開始アドレス"];
                 obj.SpriteIDByte.AddRange(
                     this.ar.GetRange(spriteGraphicIndexPos, spriteGIBP.ElementSize));
                 obj.SpriteIDElementSize = spriteGIBP.ElementSize;
                 obj.SpriteIDByte.Set3Byte(0, obj.SpriteImportAddressRAM);
-                obj.SpriteIDByte.Set3Byte(3, (Int32)dr_sg["アニメ開始アドレス"] + YourRAM2AddrInGraphic);
+                obj.SpriteIDByte.Set3Byte(3, (Int32)dr_sg["アニメ開始アドレス"] + AddressShift);
                 SpriteExtractor se2 = new SpriteExtractor();
                 se2.StartPos = SFCDisasm.ConvertRAMtoROMAddress((Int32)dr_sg["開始アドレス"]);
                 se2.StartPos2 = SFCDisasm.ConvertRAMtoROMAddress((Int32)dr_sg["アニメ開始アドレス"]);
                 se2.EndPos = SpriteRamEndAddr;
-                se2.ShiftAddr(ar, YourRAM2AddrInGraphic, obj.Snes4bppsIndex,
+                se2.ShiftAddr(ar, AddressShift, obj.Snes4bppsIndex,
                     ref obj.SpriteByte, ref obj.SNES4BPPSByte);
             }
             BinaryPosition palBP = this.GetBP(DQ36TableNames.Palette);
             if (palBP != null)
             {
-                DataRow cpxxDR = this.GetOneRowInfo(DQ36TableNames.PaletteAccess, MonsterPaletteIndex);
-                Int32 palettepos = palBP.StartPos + palBP.ElementSize * (Int32)cpxxDR[1];
+                DataRow PaletteAccessRow = this.GetOneRowInfo(DQ36TableNames.PaletteAccess, MonsterPaletteIndex);
+                Int32 palettepos = palBP.StartPos + palBP.ElementSize * (Int32)PaletteAccessRow[1];
                 obj.PaletteByte.AddRange(this.ar.GetRange(palettepos, palBP.ElementSize));
             }
             obj.WriteIPSFile(filename);
@@ -2054,14 +2054,14 @@ namespace DQ3SFCPlugin
                 obj.GraphicPosition1IndexByte = this.ar.GetRangeAr2(
                      bp.StartPos + bp.ElementSize * graphindex, bp.ElementSize);
                 obj.GraphicPosition1IndexByte.Set2Byte(0, obj.GraphicPosition1DataID);
-                Int32 graficnum = (Int32)graphicdrs["グラフィック読み込み数"];
+                Int32 graphicnum = (Int32)graphicdrs["グラフィック読み込み数"];
                 bp = this.GetBP(DQ36TableNames.GraphicPosition);
                 obj.GraphicPos1Byte = this.ar.GetRangeAr2(bp.StartPos
-                    + bp.ElementSize * graphpos, bp.ElementSize * graficnum);
+                    + bp.ElementSize * graphpos, bp.ElementSize * graphicnum);
                 if (obj.Snes4bppsID != -1)
                 {
                     Int32 cnt = 0;
-                    for (Int32 k = 0; k < graficnum; k++)
+                    for (Int32 k = 0; k < graphicnum; k++)
                     {
                         // Only nonzero positions get new IDs, which are numbered one after another
                         // from Snes4bppsID; zero entries stay zero, matching the tiles skipped in
@@ -2078,9 +2078,9 @@ namespace DQ3SFCPlugin
             }
             if (obj.Snes4bppsID != -1)
             {
-                Int32 graficnum = (Int32)graphicdrs["グラフィック読み込み数"];
+                Int32 graphicnum = (Int32)graphicdrs["グラフィック読み込み数"];
                 BinaryPosition gbp = this.GetBP(DQ36TableNames.GraphicPosition);
-                for (Int32 i = 0; i < graficnum; i++)
+                for (Int32 i = 0; i < graphicnum; i++)
                 {
                     Int32 gp = this.ar.Get2Byte(gbp.StartPos + (graphpos + i) * gbp.ElementSize);
                     if (gp == 0)

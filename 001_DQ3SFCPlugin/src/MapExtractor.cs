@@ -54,8 +54,8 @@ namespace DQ3SFCPlugin
 						// The offset is 10 bits: the low byte plus the top two bits of the second
 						// byte. The length is the low 6 bits plus 3, giving 3 to 66 bytes.
 						InternalPos2 = ar.Get1Byte(StartPos) + ((ar.Get1Byte(StartPos + 1) & 0xC0) << 2);
-						int lee = (ar.Get1Byte(StartPos + 1) & 0x3F) + 3;
-						for (int j = 0; (j < lee) && (Count > 0); ++j)
+						int length = (ar.Get1Byte(StartPos + 1) & 0x3F) + 3;
+						for (int j = 0; (j < length) && (Count > 0); ++j)
 						{
 							byte lowb = allst[InternalPos2];
 							allst[InternalPos] = lowb;

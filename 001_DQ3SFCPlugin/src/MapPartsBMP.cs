@@ -117,8 +117,8 @@ namespace DQ3SFCPlugin
                 // hold the tile, the colour offset and the rotate flags.
                 gs.Width = i % 2;
                 gs.Height = i / 2;
-                SetBits(ar, GraphicStartAddress + SNES4BPP.DataSize * ((Int32)dr[1 + i * 4]), (Int32)gs.Width * SNES4BPP.basewidth,
-                    (Int32)gs.Height * SNES4BPP.baseheight, (Int32)dr[2 + i * 4], (Int32)dr[4 + i * 4], false);
+                SetBits(ar, GraphicStartAddress + SNES4BPP.DataSize * ((Int32)dr[1 + i * 4]), gs.Width * SNES4BPP.basewidth,
+                    gs.Height * SNES4BPP.baseheight, (Int32)dr[2 + i * 4], (Int32)dr[4 + i * 4], false);
             }
         }
     }
@@ -310,8 +310,8 @@ namespace DQ3SFCPlugin
                 Size gs = new Size();
                 gs.Width = i % 2;
                 gs.Height = i / 2;
-                SetBits(ar, DQ36BMP.GraphicStartAddress2 + SNES2BPP.DataSize * ((Int32)dr[1 + i * 4]), (Int32)gs.Width * SNES2BPP.basewidth,
-                    (Int32)gs.Height * SNES2BPP.baseheight, (Int32)dr[2 + i * 4], (Int32)dr[4 + i * 4], false);
+                SetBits(ar, DQ36BMP.GraphicStartAddress2 + SNES2BPP.DataSize * ((Int32)dr[1 + i * 4]), gs.Width * SNES2BPP.basewidth,
+                    gs.Height * SNES2BPP.baseheight, (Int32)dr[2 + i * 4], (Int32)dr[4 + i * 4], false);
             }
         }
         public void SetInfoForFinalBitmap(int index, int PAID, out string infostr, out int[] drx)

@@ -33,7 +33,7 @@ namespace DQ3SFCPlugin
             this.Row03 = new System.Windows.Forms.Label();
             this.Row04 = new System.Windows.Forms.Label();
             this.Row05 = new System.Windows.Forms.Label();
-            this.Raw06 = new System.Windows.Forms.Label();
+            this.Row06 = new System.Windows.Forms.Label();
             this.Row07 = new System.Windows.Forms.Label();
             this.ToolMenu = new System.Windows.Forms.ToolStripMenuItem();
             this.ExportPalette = new System.Windows.Forms.ToolStripMenuItem();
@@ -42,7 +42,7 @@ namespace DQ3SFCPlugin
             this.ViewMenu = new System.Windows.Forms.ToolStripMenuItem();
             this.SwitchNoNumberOnPanel = new System.Windows.Forms.ToolStripMenuItem();
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
-            this.CloseMneu = new System.Windows.Forms.ToolStripMenuItem();
+            this.CloseMenu = new System.Windows.Forms.ToolStripMenuItem();
             this.Row00 = new System.Windows.Forms.Label();
             this.panelbase = new System.Windows.Forms.Panel();
             this.lblRGB = new System.Windows.Forms.Label();
@@ -105,16 +105,16 @@ namespace DQ3SFCPlugin
             this.Row05.Text = "05";
             this.Row05.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
-            // Raw06
+            // Row06
             // 
-            this.Raw06.AutoSize = true;
-            this.Raw06.Font = new System.Drawing.Font("MS UI Gothic", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
-            this.Raw06.Location = new System.Drawing.Point(5, 156);
-            this.Raw06.Name = "Raw06";
-            this.Raw06.Size = new System.Drawing.Size(19, 12);
-            this.Raw06.TabIndex = 17;
-            this.Raw06.Text = "06";
-            this.Raw06.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.Row06.AutoSize = true;
+            this.Row06.Font = new System.Drawing.Font("MS UI Gothic", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+            this.Row06.Location = new System.Drawing.Point(5, 156);
+            this.Row06.Name = "Row06";
+            this.Row06.Size = new System.Drawing.Size(19, 12);
+            this.Row06.TabIndex = 17;
+            this.Row06.Text = "06";
+            this.Row06.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // Row07
             // 
@@ -132,7 +132,7 @@ namespace DQ3SFCPlugin
             this.ToolMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.ExportPalette,
             this.ImportPalette,
-            this.CloseMneu});
+            this.CloseMenu});
             this.ToolMenu.Name = "ToolMenu";
             this.ToolMenu.Size = new System.Drawing.Size(66, 20);
             this.ToolMenu.Text = "パレット(&P)";
@@ -186,12 +186,12 @@ namespace DQ3SFCPlugin
             this.menuStrip1.TabIndex = 10;
             this.menuStrip1.Text = "menuStrip1";
             // 
-            // CloseMneu
+            // CloseMenu
             // 
-            this.CloseMneu.Name = "CloseMneu";
-            this.CloseMneu.Size = new System.Drawing.Size(63, 20);
-            this.CloseMneu.Text = "閉じる(&C)";
-            this.CloseMneu.Click += new System.EventHandler(this.CloseMneu_Click);
+            this.CloseMenu.Name = "CloseMenu";
+            this.CloseMenu.Size = new System.Drawing.Size(63, 20);
+            this.CloseMenu.Text = "閉じる(&C)";
+            this.CloseMenu.Click += new System.EventHandler(this.CloseMenu_Click);
             // 
             // Row00
             // 
@@ -241,7 +241,7 @@ namespace DQ3SFCPlugin
             this.Controls.Add(this.lblRGB);
             this.Controls.Add(this.panelbase);
             this.Controls.Add(this.Row07);
-            this.Controls.Add(this.Raw06);
+            this.Controls.Add(this.Row06);
             this.Controls.Add(this.Row05);
             this.Controls.Add(this.Row04);
             this.Controls.Add(this.Row03);
@@ -258,7 +258,7 @@ namespace DQ3SFCPlugin
             this.ShowInTaskbar = false;
             this.Text = "パレット情報";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.PaletteForm_FormClosing);
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.pallete_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.PaletteForm_FormClosed);
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
             this.ResumeLayout(false);
@@ -273,7 +273,7 @@ namespace DQ3SFCPlugin
         private System.Windows.Forms.Label Row03;
         private System.Windows.Forms.Label Row04;
         private System.Windows.Forms.Label Row05;
-        private System.Windows.Forms.Label Raw06;
+        private System.Windows.Forms.Label Row06;
         private System.Windows.Forms.Label Row07;
         private System.Windows.Forms.ToolStripMenuItem ToolMenu;
         private System.Windows.Forms.ToolStripMenuItem ExportPalette;
@@ -286,6 +286,6 @@ namespace DQ3SFCPlugin
         private System.Windows.Forms.Panel panelbase;
         private System.Windows.Forms.Label lblRGB;
         private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.ToolStripMenuItem CloseMneu;
+        private System.Windows.Forms.ToolStripMenuItem CloseMenu;
     }
 }

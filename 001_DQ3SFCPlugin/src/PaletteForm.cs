@@ -175,7 +175,7 @@ namespace DQ3SFCPlugin
             return PaletteList[index].BackColor;
         }
 
-        private void pallete_FormClosed(object sender, FormClosedEventArgs e)
+        private void PaletteForm_FormClosed(object sender, FormClosedEventArgs e)
         {
         }
 
@@ -471,7 +471,7 @@ namespace DQ3SFCPlugin
  
         }
 
-        private void CloseMneu_Click(object sender, EventArgs e)
+        private void CloseMenu_Click(object sender, EventArgs e)
         {
             this.Visible = false;
             parentPlugin.HidePaletteWindow();

@@ -116,13 +116,13 @@ namespace DQ3SFCPlugin
 				}
 			}
 			int newindex = snes4bppsindex;
-			List<Snes4bppsConverter> arrestab = new List<Snes4bppsConverter>();
+			List<Snes4bppsConverter> sortedConverters = new List<Snes4bppsConverter>();
 			// SortedList iterates by key, so the new indices follow the order of the original
 			// ones. Each graphic is 32 bytes.
 			foreach (KeyValuePair<int, Snes4bppsConverter> kvp in resortList)
 			{
 				kvp.Value.newindex = newindex++;
-				arrestab.Add(kvp.Value);
+				sortedConverters.Add(kvp.Value);
 			}
 
 			// Create new SpriteBytearray link to Graphic List
@@ -156,9 +156,9 @@ namespace DQ3SFCPlugin
 				}
 			}
 
-			for (int fi = 0; fi < arrestab.Count; fi++)
+			for (int fi = 0; fi < sortedConverters.Count; fi++)
 			{
-				Snes4bppsConverter ssc = arrestab[fi];
+				Snes4bppsConverter ssc = sortedConverters[fi];
 				SNES4BPPSByte.AddRange(
 					ar.GetRange(SpriteBMP.GetGraphicAddr(ssc.orgindex), 32));
 			}
@@ -188,56 +188,56 @@ namespace DQ3SFCPlugin
 			int cnt = ar.Get1Byte(CurrentPos);
 			int HighAddr = CurrentPos;
 			CurrentPos++;
-			int minux, maxx, minuy, maxuy;
-			minux = ar.Get1ByteSByte(CurrentPos);
+			int minx, maxx, miny, maxy;
+			minx = ar.Get1ByteSByte(CurrentPos);
 			maxx = ar.Get1ByteSByte(CurrentPos);
-			minuy = ar.Get1ByteSByte(CurrentPos + 1);
-			maxuy = ar.Get1ByteSByte(CurrentPos + 1);
+			miny = ar.Get1ByteSByte(CurrentPos + 1);
+			maxy = ar.Get1ByteSByte(CurrentPos + 1);
 			for (; cnt > 0; cnt--)
 			{
-				int tem1 = ar.Get1ByteSByte(CurrentPos );
-				if ((minux > tem1))
+				int x = ar.Get1ByteSByte(CurrentPos );
+				if ((minx > x))
 				{
-					minux = tem1;
+					minx = x;
 				}
-				int tem2 = ar.Get1ByteSByte(CurrentPos +1);
-				if ((minuy > tem2))
+				int y = ar.Get1ByteSByte(CurrentPos +1);
+				if ((miny > y))
 				{
-					minuy = tem2;
+					miny = y;
 				}
 
 				// Flag 0x10 marks a 16x16 block. Otherwise the block is 8x8.
 				if ((ar.Get1Byte(CurrentPos + 3) & 0x10) == 0x00)
 				{
-					if (maxx < tem1 + 8)
+					if (maxx < x + 8)
 					{
-						maxx = tem1 + 8;
+						maxx = x + 8;
 					}
-					if (maxuy < tem2 + 8)
+					if (maxy < y + 8)
 					{
-						maxuy = tem2 + 8;
+						maxy = y + 8;
 					}
 				}
 				else if ((ar.Get1Byte(CurrentPos + 3) & 0x10) == 0x10)
 				{
-					if (maxx < tem1 + 16)
+					if (maxx < x + 16)
 					{
-						maxx = tem1 + 16;
+						maxx = x + 16;
 					}
-					if (maxuy < tem2 + 16)
+					if (maxy < y + 16)
 					{
-						maxuy = tem2 + 16;
+						maxy = y + 16;
 					}
 				}
 				CurrentPos += 4;
 			}
 
-			width = ((maxx - minux) % 8) == 0 ? (maxx - minux) / 8 : (maxx - minux) / 8 + 1;
-			height = ((maxuy - minuy) % 8) == 0 ? (maxuy - minuy) / 8 : (maxuy - minuy) / 8 + 1;
+			width = ((maxx - minx) % 8) == 0 ? (maxx - minx) / 8 : (maxx - minx) / 8 + 1;
+			height = ((maxy - miny) % 8) == 0 ? (maxy - miny) / 8 : (maxy - miny) / 8 + 1;
 			cnt = ar.Get1Byte(HighAddr);
 			HighAddr++;
 			return ParseSpriteArrangementData(ar.GetRangeAr2(HighAddr, cnt * 4),
-										cnt, new Point(minux, minuy), CurrentPicIndex, StaticPicIndex);
+										cnt, new Point(minx, miny), CurrentPicIndex, StaticPicIndex);
 		}
 
 

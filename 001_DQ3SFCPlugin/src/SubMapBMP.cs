@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -63,12 +64,12 @@ namespace DQ3SFCPlugin
 			return new Rectangle(rectBG3.Left * UnitSize, rectBG3.Top * UnitSize, rectBG3.Width * UnitSize, rectBG3.Height * UnitSize);
 		}
 
-		void SetBG1Data(System.Collections.Generic.List<Bitmap> bmAr)
+		void SetBG1Data(List<Bitmap> bmAr)
 		{
 			CopyBitmapImagePartly(bmAr, rectBG1.Left, rectBG1.Top, rectBG1.Width, rectBG1.Height);
 		}
 
-		void SetBG2Data(System.Collections.Generic.List<Bitmap> bmAr)
+		void SetBG2Data(List<Bitmap> bmAr)
 		{
 			CopyBitmapImagePartly(bmAr, rectBG2.Left, rectBG2.Top, rectBG2.Width, rectBG2.Height);
 		}
@@ -125,7 +126,7 @@ namespace DQ3SFCPlugin
 			DataRow BG12Row = null;
 			int mapparts = 0;
 			int maxpartsnum = 0;
-			System.Collections.Generic.List<int> aryint = null;
+			List<int> aryint = null;
 
 			#region BG2生成
 			Rectangle rectbg2;
@@ -137,10 +138,10 @@ namespace DQ3SFCPlugin
 				count = width * height;
 				aryint = ds.GetMapPatternArray(
 					SFCDisasm.ConvertRAMtoROMAddress((int)BG12Row["データアドレス"]), count);
-				System.Collections.Generic.List<Bitmap> ar = new System.Collections.Generic.List<Bitmap>();
+				List<Bitmap> ar = new List<Bitmap>();
 				mapparts = (int)BG12Row["マップパーツ群ID"];
 				maxpartsnum = (int)ds.GetOneRowInfo(DQ36TableNames.MapPartsGroup, mapparts)["マップパーツ数"];
-				System.Collections.Generic.Dictionary<int, Bitmap> ht = new System.Collections.Generic.Dictionary<int, Bitmap>();
+				Dictionary<int, Bitmap> ht = new Dictionary<int, Bitmap>();
 				SubMapPartsBMP smbmp = new SubMapPartsBMP(ds);
 				int mappartsentry = ds.GetMapPartsStartEntry(mapparts);
 				smbmp.SetMapPartsStartPos(mappartsentry);
@@ -149,16 +150,16 @@ namespace DQ3SFCPlugin
 				for (int i = 0; i < count; ++i)
 				{
 					Bitmap bm1 = null;
-					int num1 = aryint[i] + mappartsentry;
-					if (ht.ContainsKey(num1))
+					int partsindex = aryint[i] + mappartsentry;
+					if (ht.ContainsKey(partsindex))
 					{
-						bm1 = ht[num1];
+						bm1 = ht[partsindex];
 					}
 					else
 					{
-						smbmp.SetInfoForIntermediateBitmap(num1);
+						smbmp.SetInfoForIntermediateBitmap(partsindex);
 						bm1 = smbmp.GetBitmap();
-						ht.Add(num1, bm1);
+						ht.Add(partsindex, bm1);
 					}
 					ar.Add(bm1);
 				}
@@ -185,10 +186,10 @@ namespace DQ3SFCPlugin
 				count = width * height;
 				aryint = ds.GetMapPatternArray(
 					SFCDisasm.ConvertRAMtoROMAddress((int)BG12Row["データアドレス"]), count);
-				System.Collections.Generic.List<Bitmap> ar = new System.Collections.Generic.List<Bitmap>();
+				List<Bitmap> ar = new List<Bitmap>();
 				mapparts = (int)BG12Row["マップパーツ群ID"];
 				maxpartsnum = (int)ds.GetOneRowInfo(DQ36TableNames.MapPartsGroup, mapparts)["マップパーツ数"];
-				System.Collections.Generic.Dictionary<int, Bitmap> ht = new System.Collections.Generic.Dictionary<int, Bitmap>();
+				Dictionary<int, Bitmap> ht = new Dictionary<int, Bitmap>();
 				SubMapPartsBMP smbmp = new SubMapPartsBMP(ds);
 				int mappartsentry = ds.GetMapPartsStartEntry(mapparts);
 				smbmp.SetMapPartsStartPos(mappartsentry);
@@ -199,16 +200,16 @@ namespace DQ3SFCPlugin
 					// through. BG2 has no such check, so every one of its cells is drawn.
 					if (aryint[i] != 0)
 					{
-						int num1 = aryint[i] + mappartsentry;
-						if (ht.ContainsKey(num1))
+						int partsindex = aryint[i] + mappartsentry;
+						if (ht.ContainsKey(partsindex))
 						{
-							bm1 = ht[num1];
+							bm1 = ht[partsindex];
 						}
 						else
 						{
-							smbmp.SetInfoForIntermediateBitmap(num1);
+							smbmp.SetInfoForIntermediateBitmap(partsindex);
 							bm1 = smbmp.GetBitmap();
-							ht.Add(num1, bm1);
+							ht.Add(partsindex, bm1);
 						}
 					}
 					ar.Add(bm1);

@@ -476,7 +476,7 @@ namespace DQ3SFCPlugin
 			return;
 		}
 
-		private void ReplaceExistingGraphicPos(ref List<int> tmp1,ref List<int> tmp2)
+		private void ReplaceExistingGraphicPos(ref List<int> gindexes,ref List<int> graphicpos)
 		{
 			List<int> NotReplace = new List<int>();
 			NotReplace.Add(138);
@@ -504,15 +504,15 @@ namespace DQ3SFCPlugin
 				}
 			}
 
-			for (int i = (NotReplace.Count - 1) > (tmp1.Count - 1) ? tmp1.Count - 1 : NotReplace.Count - 1; i >= 0; i--)
+			for (int i = (NotReplace.Count - 1) > (gindexes.Count - 1) ? gindexes.Count - 1 : NotReplace.Count - 1; i >= 0; i--)
 			{
-				CheckTargetSNES4BPPinROM[NotReplace[i]] = tmp2[i];
+				CheckTargetSNES4BPPinROM[NotReplace[i]] = graphicpos[i];
 				for (int j = 0; j < MPDs.Count; j++)
 				{
-					MPDs[j].ReplaceGIndexAndPri(tmp1[i], NotReplace[i], 0);
+					MPDs[j].ReplaceGIndexAndPri(gindexes[i], NotReplace[i], 0);
 				}
-				tmp1.RemoveAt(i);
-				tmp2.RemoveAt(i);
+				gindexes.RemoveAt(i);
+				graphicpos.RemoveAt(i);
 			}
 
 			return;
