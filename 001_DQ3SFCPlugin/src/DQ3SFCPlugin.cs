@@ -611,16 +611,16 @@ namespace DQ3SFCPlugin
 					PluginHost.OptionStatusStrip.Items[3].Text = "";
 					return true;
 				}
-				VLenStringDT dt_ = dt as VLenStringDT;
+				VLenStringDT vdt = dt as VLenStringDT;
 
 				// Example: EndPos 0x1000 and LastAddr 0x0F80 leave 128 bytes free.
-				int b = bp.EndPos - dt_.LastAddr;
+				int restSize = bp.EndPos - vdt.LastAddr;
 
 				// Records still free: the table's capacity minus the records in use.
-				int c = bp.ElementCount - dt_.RealCount;
+				int restCount = bp.ElementCount - vdt.RealCount;
 				PluginHost.OptionStatusStrip.Items[2].Text = "";
-				PluginHost.OptionStatusStrip.Items[3].Text = "残り容量:" + b.ToString()
-					+ " 残りレコード数:" + c.ToString();
+				PluginHost.OptionStatusStrip.Items[3].Text = "残り容量:" + restSize.ToString()
+					+ " 残りレコード数:" + restCount.ToString();
 
 				return true;
 			} // データテーブルとして認識されたノードはパレット情報を更新する

@@ -287,9 +287,8 @@ namespace DQ3SFCPlugin
                 this.TimeBD2 += "---String(Msg) Parsing:" + StringParseTime3.ToString() + "ms Count:" + this.Tables[DQ36TableNames.Msg].Rows.Count.ToString() + "\r\n";
                 this.TimeBD2 += "---String(MenuString) Parsing:" + StringParseTime4.ToString() + "ms Count:" + this.Tables[DQ36TableNames.MenuString].Rows.Count.ToString() + "\r\n";
             }
-            catch (Exception se)
+            catch (Exception)
             {
-                String test = se.Message;
             }
             sw.Stop();
             StringParseTime = sw.ElapsedMilliseconds;
@@ -2135,11 +2134,11 @@ namespace DQ3SFCPlugin
             out Int32 Width, out Int32 Height, ref Int32 SpriteCount)
         {
             List<SpriteBlockInfo> data = new List<SpriteBlockInfo>();
-            SpriteExtractor me = new SpriteExtractor();
-            me.StartPos = startaddress;
-            me.StartPos2 = startaddress2;
-            me.EndPos = endaddress;
-            data.AddRange(me.ParseOneSprite(ar, out Width, out Height, ref SpriteCount));
+            SpriteExtractor se = new SpriteExtractor();
+            se.StartPos = startaddress;
+            se.StartPos2 = startaddress2;
+            se.EndPos = endaddress;
+            data.AddRange(se.ParseOneSprite(ar, out Width, out Height, ref SpriteCount));
             return data;
         }
         public Int32 GetMapPartsGroupID(Int32 index)
