@@ -67,7 +67,6 @@ namespace DQ5SFCPlugin
 
         public Bitmap DecodeBitmap()
         {
-            Bitmap tmpbm = null;
             try
             {
                 // Any failure reading the selected node or the pick index is shown to the user
@@ -91,7 +90,7 @@ namespace DQ5SFCPlugin
                 MessageBox.Show(ex.Message);
             }
             // No decoding happens here, so this always returns null.
-            return tmpbm;
+            return null;
         }
 
         public bool MovingToNode(TreeNode node)
@@ -312,9 +311,8 @@ namespace DQ5SFCPlugin
         }
         public override string MakeVal(ByteArrayList ar, int pos, bool m, bool x, ROMIndexDictionary ROMIndex, SRIndexDictionary SRArg)
         {
-            string ret = "";
             // Raw byte dump: the opcode followed by every operand byte the control code consumes.
-            ret = ar.Get1Byte(pos).ToString("X2") + " ";
+            string ret = ar.Get1Byte(pos).ToString("X2") + " ";
             int ArgSize = GetArgSizeforBRK(ar,pos);
             for (int i = 0; i < ArgSize; i++)
             {
@@ -325,8 +323,7 @@ namespace DQ5SFCPlugin
 
         public override string MakeValForEdit(ByteArrayList ar, int pos, bool m, bool x, ROMIndexDictionary ROMIndex, SRIndexDictionary SRArg)
         {
-            string ret = "";
-            ret = ar.Get1Byte(pos).ToString("X2") + " ";
+            string ret = ar.Get1Byte(pos).ToString("X2") + " ";
             int ArgSize = GetArgSizeforBRK(ar,pos);
             for (int i = 0; i < ArgSize; i++)
             {

@@ -61,8 +61,8 @@ namespace DQ5SFCPlugin
         {
             base.GetROMIndexTypeInROMIndex(ref dt);
 
-            dt.Rows.Add(new object[]{((ROMType)this.TypeTable[DQ5DefinedTypeDictionary.CompressedStr]).TypeDesc,this.TypeTable[DQ5DefinedTypeDictionary.CompressedStr]});
-            dt.Rows.Add(new object[]{((ROMType)this.TypeTable[DQ5DefinedTypeDictionary.Str]).TypeDesc,this.TypeTable[DQ5DefinedTypeDictionary.Str]});
+            dt.Rows.Add(new object[]{this.TypeTable[DQ5DefinedTypeDictionary.CompressedStr].TypeDesc,this.TypeTable[DQ5DefinedTypeDictionary.CompressedStr]});
+            dt.Rows.Add(new object[]{this.TypeTable[DQ5DefinedTypeDictionary.Str].TypeDesc,this.TypeTable[DQ5DefinedTypeDictionary.Str]});
         }
 
         #region ROMのロード・解析全般
@@ -81,12 +81,12 @@ namespace DQ5SFCPlugin
 
             //処理時間計測用
             Stopwatch w = new Stopwatch();
-            long time1, time2, time3, time4;
+            long StringParseTime, DataPartBuildTime, CodePartBuildTime, EmptyAreaBuildTime;
             //処理時間追加分
             TimeBD = "";
-            long time11 = 0;
-            long time12 = 0;
-            long time13 = 0;
+            long StaticStringParseTime = 0;
+            long BattleMsgParseTime = 0;
+            long MsgParseTime = 0;
 
             #region 文字列解析
             //文字列解析
@@ -115,7 +115,7 @@ namespace DQ5SFCPlugin
 
                 sw.Stop();
                 // Each stage time is read from the stage stopwatch, so it is that stage's own time.
-                time11 = sw.ElapsedMilliseconds;
+                StaticStringParseTime = sw.ElapsedMilliseconds;
                 sw.Reset();
 
                 sw.Start();
@@ -127,7 +127,7 @@ namespace DQ5SFCPlugin
                 {
                 }
                 sw.Stop();
-                time12 = sw.ElapsedMilliseconds;
+                BattleMsgParseTime = sw.ElapsedMilliseconds;
                 sw.Reset();
 
                 sw.Start();
@@ -139,14 +139,13 @@ namespace DQ5SFCPlugin
                 {
                 }
                 sw.Stop();
-                time13 = sw.ElapsedMilliseconds;
+                MsgParseTime = sw.ElapsedMilliseconds;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.Message;
             }
             w.Stop();
-            time1 = w.ElapsedMilliseconds;
+            StringParseTime = w.ElapsedMilliseconds;
             w.Reset();
             #endregion
 
@@ -154,36 +153,36 @@ namespace DQ5SFCPlugin
 
             w.Start();
             w.Stop();
-            time2 = w.ElapsedMilliseconds;
+            DataPartBuildTime = w.ElapsedMilliseconds;
             w.Reset();
             #endregion
 
             w.Start();
             int DisasmedSRCount = base.DisassembleSRs();
             w.Stop();
-            time3 = w.ElapsedMilliseconds;
+            CodePartBuildTime = w.ElapsedMilliseconds;
             w.Reset();
 
             w.Start();
             MakeEmptyArea();
             w.Stop();
-            time4 = w.ElapsedMilliseconds;
+            EmptyAreaBuildTime = w.ElapsedMilliseconds;
 
             // The totals are measured in milliseconds even though the labels say sec or s.
-            TimeBD += "--String Parsing:" + time1.ToString() + "sec\r\n";
-            strAddInfo += "---String(StaticString) Parsing:" + time11.ToString() + "ms \r\n";
+            TimeBD += "--String Parsing:" + StringParseTime.ToString() + "sec\r\n";
+            strAddInfo += "---String(StaticString) Parsing:" + StaticStringParseTime.ToString() + "ms \r\n";
             if (Tables.Contains(DQ5TableNames.BattleMsg))
             {
-                strAddInfo += "---String(BattleMsg) Parsing:" + time12.ToString() + "ms Count:" + Tables[DQ5TableNames.BattleMsg].Rows.Count.ToString() + "\r\n";    
+                strAddInfo += "---String(BattleMsg) Parsing:" + BattleMsgParseTime.ToString() + "ms Count:" + Tables[DQ5TableNames.BattleMsg].Rows.Count.ToString() + "\r\n";    
             }
             if (Tables.Contains(DQ5TableNames.Msg))
             {
-                strAddInfo += "---String(Msg) Parsing:" + time13.ToString() + "ms Count:" + Tables[DQ5TableNames.Msg].Rows.Count.ToString() + "\r\n";
+                strAddInfo += "---String(Msg) Parsing:" + MsgParseTime.ToString() + "ms Count:" + Tables[DQ5TableNames.Msg].Rows.Count.ToString() + "\r\n";
             }
             TimeBD += strAddInfo;
-            TimeBD += "--DataPart Building:" + time2.ToString() + "s\r\n";
-            TimeBD += "--CodePart Building:" + time3.ToString() + "s " + DisasmedSRCount.ToString() + "\r\n";
-            TimeBD += "--EmptyArea Making:" + time4.ToString() + "s\r\n";
+            TimeBD += "--DataPart Building:" + DataPartBuildTime.ToString() + "s\r\n";
+            TimeBD += "--CodePart Building:" + CodePartBuildTime.ToString() + "s " + DisasmedSRCount.ToString() + "\r\n";
+            TimeBD += "--EmptyArea Making:" + EmptyAreaBuildTime.ToString() + "s\r\n";
 
             // Decoding builds many temporary strings, so a collection is forced once parsing ends.
             GC.Collect();
