@@ -345,7 +345,7 @@ namespace PluginBase
 
         #endregion
 
-        #region COmpare
+        #region Compare
 
         public bool Compare(ByteArrayList ar)
         {

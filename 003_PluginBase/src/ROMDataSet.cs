@@ -281,7 +281,7 @@ namespace PluginBase
         /// not added.
         /// </summary>
         protected ROMIndexElem AddRomIndexInfoForData(string type, string name,
-            int start, int end, int elemntsize, int elementcount, int count)
+            int start, int end, int elementsize, int elementcount, int count)
         {
             try
             {
@@ -289,7 +289,7 @@ namespace PluginBase
                 re.name = name;
                 re.endpos = end;
                 re.length = end - start + 1;
-                re.elemsize = elemntsize;
+                re.elemsize = elementsize;
                 re.elemcount = elementcount;
                 re.type = ParseType(type);
                 re.orderoftree = count;
@@ -654,7 +654,7 @@ namespace PluginBase
 
         #region Data Operations
 
-        private long l, l2, lmax, l2max;
+        private long DisasmTime, RegisterTime, DisasmTimeMax, RegisterTimeMax;
 
         /// <summary>
         /// Rebuilds the code and empty-area parts of the map from the loaded ROM image. Returns
@@ -669,39 +669,41 @@ namespace PluginBase
             Stopwatch watch0 = new Stopwatch();
             TimeBD = "";
 
-            // These two timed sections are empty, so ms0 and ms1 are always close to zero.
+            // These two timed sections are empty, so StringParseTime and DataPartBuildTime are always
+            // close to zero.
             watch0.Start();
             watch0.Stop();
-            long ms0 = watch0.ElapsedMilliseconds;
+            long StringParseTime = watch0.ElapsedMilliseconds;
             watch0.Reset();
 
             watch0.Start();
             watch0.Stop();
-            long ms1 = watch0.ElapsedMilliseconds;
+            long DataPartBuildTime = watch0.ElapsedMilliseconds;
             watch0.Reset();
 
             watch0.Start();
-            l = 0; l2 = 0; lmax = 0; l2max = 0;
+            DisasmTime = 0; RegisterTime = 0; DisasmTimeMax = 0; RegisterTimeMax = 0;
 
-            long ms2, ms3;
+            long CodePartBuildTime, EmptyAreaBuildTime;
 
             int n = 0;
             if (!PlainPlugin._PluginHost.Lite)
                 n = this.DisassembleSRs();
             
             watch0.Stop();
-            ms2 = watch0.ElapsedMilliseconds;
+            CodePartBuildTime = watch0.ElapsedMilliseconds;
             watch0.Reset();
 
             watch0.Start();
             MakeEmptyArea();
             watch0.Stop();
-            // ms3 is divided by 1000 and so is in seconds, though the report below labels it "ms".
-            ms3 = watch0.ElapsedMilliseconds/1000;
+            // EmptyAreaBuildTime is divided by 1000 and so is in seconds, though the report below
+            // labels it "ms".
+            EmptyAreaBuildTime = watch0.ElapsedMilliseconds/1000;
 
-            TimeBD += "--DataPart Building:" + ms1.ToString() + "ms\r\n";
-            TimeBD += "--CodePart Building:" + ms2.ToString() + "ms Auto Disasm SR Count:" + n.ToString() +"\r\n";
-            TimeBD += "--EmptyArea Making:" + ms3.ToString() + "ms\r\n";
+            TimeBD += "--DataPart Building:" + DataPartBuildTime.ToString() + "ms\r\n";
+            TimeBD += "--CodePart Building:" + CodePartBuildTime.ToString() + "ms Auto Disasm SR Count:" + n.ToString() +"\r\n";
+            TimeBD += "--EmptyArea Making:" + EmptyAreaBuildTime.ToString() + "ms\r\n";
 
             // Forces a collection because rebuilding the map leaves many temporary lists and rows
             // behind.
@@ -882,7 +884,7 @@ namespace PluginBase
                         {
                             // Sint values are sign-extended from their bit size, so an 8-bit value
                             // of 0xFF reads as -1.
-                            short value = (short)(((ByteArrayList)ar).GetValue(startpos + bytepos, bitpos, bitsize) << (32 - bitsize) >> (32 - bitsize));
+                            short value = (short)(ar.GetValue(startpos + bytepos, bitpos, bitsize) << (32 - bitsize) >> (32 - bitsize));
                             dr[fd.Scm.name] = value;
                         }
                     }
@@ -891,7 +893,7 @@ namespace PluginBase
                         CombinedValue scmcv = fd.Scm.addinfo as CombinedValue;
                         if (scmcv != null)
                         {
-                            dr[fd.Scm.name] = ((CombinedValue)scmcv).GetValue(ar, startpos);
+                            dr[fd.Scm.name] = scmcv.GetValue(ar, startpos);
                         }
                     }
                     else
@@ -900,7 +902,7 @@ namespace PluginBase
                         int bitpos = fd.Scm.bitpos;
                         int bitsize = fd.Scm.bitsize;
                         if (bytepos != -1)
-                            dr[fd.Scm.name] = ((ByteArrayList)ar).GetValue(startpos + bytepos, bitpos, bitsize);
+                            dr[fd.Scm.name] = ar.GetValue(startpos + bytepos, bitpos, bitsize);
                     }
                 }
             }
@@ -1339,12 +1341,12 @@ namespace PluginBase
                     result = SFCDisasm.ParseAuto2(StartPos, ref pos, ref endpos);
             }
             watch.Stop();
-            // l and lmax add up the disassembly time over one ReloadROMImage, l2 and l2max the
-            // time spent registering the entry; ReloadROMImage resets all four before
-            // DisassembleSRs.
-            l += watch.ElapsedMilliseconds;
-            if (lmax < watch.ElapsedMilliseconds)
-                lmax = watch.ElapsedMilliseconds;
+            // DisasmTime and DisasmTimeMax add up the disassembly time over one ReloadROMImage,
+            // RegisterTime and RegisterTimeMax the time spent registering the entry; ReloadROMImage
+            // resets all four before DisassembleSRs.
+            DisasmTime += watch.ElapsedMilliseconds;
+            if (DisasmTimeMax < watch.ElapsedMilliseconds)
+                DisasmTimeMax = watch.ElapsedMilliseconds;
             watch.Reset();
 
             watch.Start();
@@ -1370,9 +1372,9 @@ namespace PluginBase
 
             this.AddSRDefinition(re, se, AdjustPos);
             watch.Stop();
-            l2 += watch.ElapsedMilliseconds;
-            if (l2max < watch.ElapsedMilliseconds)
-                l2max = watch.ElapsedMilliseconds;
+            RegisterTime += watch.ElapsedMilliseconds;
+            if (RegisterTimeMax < watch.ElapsedMilliseconds)
+                RegisterTimeMax = watch.ElapsedMilliseconds;
 
             return endpos;
         }
@@ -1434,7 +1436,7 @@ namespace PluginBase
                     {
                         try
                         {
-                            ((CombinedValue)scmcv).SetValue(ar, StartPos, Input);
+                            scmcv.SetValue(ar, StartPos, Input);
                         }
                         catch
                         {
@@ -1485,7 +1487,7 @@ namespace PluginBase
                     }
                     try
                     {
-                        ((ByteArrayList)ar).SetValue(StartPos + Scm.bytepos, Scm.bitpos, Scm.bitsize, (uint)value);
+                        ar.SetValue(StartPos + Scm.bytepos, Scm.bitpos, Scm.bitsize, (uint)value);
                     }
                     catch
                     {
@@ -1518,7 +1520,7 @@ namespace PluginBase
                 try
                 {
                     int i = int.Parse(value);
-                    int borderintvalue = (int)System.Math.Pow(2.0, (double)bitsize) - 1;
+                    int borderintvalue = (int)System.Math.Pow(2.0, bitsize) - 1;
                     if (i >= 0 && i <= borderintvalue)
                         return true;
                 }
@@ -1558,8 +1560,8 @@ namespace PluginBase
                 try
                 {
                     short d = short.Parse(value);
-                    short w = (short)((int)System.Math.Pow(2.0, (double)(bitsize - 1)) - 1);
-                    short s = (short)(-(int)System.Math.Pow(2.0, (double)(bitsize - 1)));
+                    short w = (short)((int)System.Math.Pow(2.0, bitsize - 1) - 1);
+                    short s = (short)(-(int)System.Math.Pow(2.0, bitsize - 1));
                     if (d >= s && d <= w)
                         return true;
                 }
@@ -1697,7 +1699,7 @@ namespace PluginBase
             // The bytes are copied out before the old place is blanked; if the ranges overlap,
             // copying after blanking would copy 0xFF.
             byte[] oldplace = new byte[length];
-            ((ByteArrayList)ar).CopyTo(OldStartPos, oldplace, 0, length);
+            ar.CopyTo(OldStartPos, oldplace, 0, length);
             byte[] blankplace = new byte[length];
             UtilClass.FillByteArrayByFF(ref blankplace);
             this.ar.ReplaceBytes(OldStartPos, blankplace);

@@ -343,10 +343,10 @@ namespace PluginBase
                         else
                         {
                             // Nodeを表示しない場合はNoShowTreeNode属性
-                            NoShowTreeNode nosho = new NoShowTreeNode();
-                            nosho.Name = tn.Name;
-                            nosho.Text = tn.Text;
-                            xmltn.Nodes.Add(nosho);
+                            NoShowTreeNode noShowNode = new NoShowTreeNode();
+                            noShowNode.Name = tn.Name;
+                            noShowNode.Text = tn.Text;
+                            xmltn.Nodes.Add(noShowNode);
                         }
 
                         if ( start != -1 ) // データ情報がないのはそのディレクトリのみの意味

@@ -257,7 +257,7 @@ namespace PluginBase {
             ByteArrayList result = new ByteArrayList();
 
             for (int i = 0;i < DataSize;i++) {
-                result.Add((byte)0x00);
+                result.Add(0x00);
             }
 
 

@@ -316,7 +316,7 @@ namespace PluginBase {
 
             // Keys come from each type's own TypeID, so two types sharing an id make Add throw
             // here. The static ids above are not checked against them.
-            Add(objEmpty.TypeID, (ROMIndexType)objEmpty);
+            Add(objEmpty.TypeID, objEmpty);
             Add(objUndefined.TypeID, objUndefined);
             Add(objFLenData.TypeID, objFLenData);
             Add(objTable.TypeID, objTable);
