@@ -2038,9 +2038,8 @@ namespace PluginBase
 
             // One flag per address in the range, where true means the address is used; e.g. range
             // 0x100-0x10F gives 16 flags, index = address - startaddr.
-            bool[] arbool = new bool[endaddr - startaddr + 1];
-            List<bool> arbool2 = new List<bool>();
-            arbool2.AddRange(arbool);
+            List<bool> used = new List<bool>();
+            used.AddRange(new bool[endaddr - startaddr + 1]);
 
             foreach (var re in this.GetRecordsInRange(startaddr, endaddr))
             {
@@ -2049,7 +2048,7 @@ namespace PluginBase
                     // An entry that still crosses the range end makes the index run past the list;
                     // this is reported and the loop goes on.
                     for (int i = re.startpos; i <= re.endpos; i++)
-                        arbool2[i - startaddr] = true;
+                        used[i - startaddr] = true;
                 }
                 catch (Exception ex)
                 {
@@ -2058,14 +2057,14 @@ namespace PluginBase
             }
 
             int startpoint = -1;
-            for (int i = 0; i < arbool2.Count; i++)
+            for (int i = 0; i < used.Count; i++)
             {
                 // A run of free bytes ends just before the next used byte; i jumps to num - 1 so
                 // the loop goes on at the used byte.
-                if (arbool2[i] == false)
+                if (used[i] == false)
                 {
                     startpoint = i;
-                    int num = arbool2.IndexOf(true, i);
+                    int num = used.IndexOf(true, i);
                     // No used byte follows, so the free run goes to the end of the range and is
                     // written after the loop.
                     if (num == -1) break;
@@ -2074,7 +2073,7 @@ namespace PluginBase
                 }
                 else
                 {
-                    int num = arbool2.IndexOf(false, i);
+                    int num = used.IndexOf(false, i);
                     if (num == -1)
                         break;
                     i = num - 1;
@@ -2083,8 +2082,8 @@ namespace PluginBase
             // Writes the last free run that reaches the end of the range; InsertNewEmptyRow
             // ignores a start that already has an entry, so a run inserted inside the loop is not
             // doubled.
-            if (startpoint >= 0 && arbool2.Count - startpoint > 0)
-                InsertNewEmptyRow(startpoint + startaddr, arbool2.Count - 1 + startaddr);
+            if (startpoint >= 0 && used.Count - startpoint > 0)
+                InsertNewEmptyRow(startpoint + startaddr, used.Count - 1 + startaddr);
 
             this.UpdateEmptyArea(startaddr, endaddr);
         }
