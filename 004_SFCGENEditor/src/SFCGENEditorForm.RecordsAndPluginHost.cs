@@ -711,7 +711,7 @@ namespace SFCGENEditor
 								ds.ChangeElementCount(bp_foremost.StartPos, bp_foremost.ElementCount - ElementCount, idx, 0xFF);
 								// The table may have been dropped by the count change, in which
 								// case the grid is rebuilt from the selected node.
-								dt = ((DataSet)this.ds).Tables[this.ROMTreeView.SelectedNode.Name] as DataDT;
+								dt = this.ds.Tables[this.ROMTreeView.SelectedNode.Name] as DataDT;
 								if(dt == null) {
 									this.PrepareDataDataGrid(this.ROMTreeView.SelectedNode);
 								}
@@ -754,8 +754,8 @@ namespace SFCGENEditor
 								}
 								// New records are inserted before idx and filled with 0; free
 								// space after the region must already have been checked.
-								ds.ChangeElementCount(bp_foremost.StartPos, bp_foremost.ElementCount + ElementCount, idx, (byte)0);
-								dt = ((DataSet)this.ds).Tables[this.ROMTreeView.SelectedNode.Name] as DataDT;
+								ds.ChangeElementCount(bp_foremost.StartPos, bp_foremost.ElementCount + ElementCount, idx, 0);
+								dt = this.ds.Tables[this.ROMTreeView.SelectedNode.Name] as DataDT;
 								if(dt == null) {
 									this.PrepareDataDataGrid(this.ROMTreeView.SelectedNode);
 								}
@@ -894,7 +894,7 @@ namespace SFCGENEditor
 			// With the region list shown, the table is looked up by the name in the selected row;
 			// in any other view there is no target table.
 			if(ShowingROMIndex()) {
-				return ((DataSet)ds).Tables[DataPartGridView.Rows[SelectedRow].Cells[ROMIndexDictionary.name].Value.ToString()];
+				return ds.Tables[DataPartGridView.Rows[SelectedRow].Cells[ROMIndexDictionary.name].Value.ToString()];
 			} else if(ShowingDataDT()) {
 				return GetDataTableFromDataSource(Bs1);
 			}
